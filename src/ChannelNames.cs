@@ -1,0 +1,7 @@
+/// <summary>
+/// Audio channel names passed to AudioPlayer.Play.
+/// </summary>
+public class ChannelNames {
+  public static string unaffected = "unaffected";
+  public static string gui = "gui";
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Follower : MonoBehaviour {
+  public GameObject to_follow;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// ThingProvider specialised for GameObject prefabs.
+/// </summary>
+public class PrefabProvider : ThingProvider<GameObject> {
+}
