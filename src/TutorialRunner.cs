@@ -219,7 +219,7 @@ public class TutorialRunner : MonoBehaviour
 			// The game pauses once the caught yoyo drops within 0.5 units above checkpoint 0's
 			// height, which freezes the catch near the ground while the pointer shows what to do.
 			// The is_paused check keeps SetPause from being called on every frame.
-			if(Util.GetYoyoBody().transform.localPosition.y < (Util.GetYoyoBody().world as SurfaceWorld).GetCheckpoint(0).go.transform.localPosition.y+0.5f && !Util.is_paused)
+			if(Util.GetYoyoBody().transform.localPosition.y < Util.GetYoyoBody().world.GetCheckpoint(0).go.transform.localPosition.y+0.5f && !Util.is_paused)
 			{
 				Util.SetPause(true);
 			}
@@ -396,18 +396,18 @@ public class TutorialRunner : MonoBehaviour
 
 		scientist.Say("You must <color=#9f2832>activate</color> one every 2 minutes or your yoyo will EXPLODE to clear the airspace for the next yoyo.", 6.0f);
 
-		GameObject paddle_go = (Util.GetYoyoBody().world as SurfaceWorld).GetCheckpoint(1).go.transform.FindChild("activator").FindChild("paddle").gameObject;
+		GameObject paddle_go = Util.GetYoyoBody().world.GetCheckpoint(1).go.transform.FindChild("activator").FindChild("paddle").gameObject;
 		TutorialPointer paddle_ptr = PlaceTutorialPointer("Hit for more time", paddle_go, new Vector3(0.0f, -50.0f, 0.0f), Direction.UP);
 
 		yield return Util.WaitForUnscaledSeconds(6.0f);
 
-		(Util.GetYoyoBody().world as SurfaceWorld).GetCheckpoint(1).go.GetComponent<Checkpoint>().Activate(true);
+		Util.GetYoyoBody().world.GetCheckpoint(1).go.GetComponent<Checkpoint>().Activate(true);
 
 		scientist.Say("Activating a launch platform will make future CATCHES and LAUNCHES begin from that location.", 6.0f);
 
 		yield return Util.WaitForUnscaledSeconds(6.0f);
 
-		(Util.GetYoyoBody().world as SurfaceWorld).GetCheckpoint(1).go.GetComponent<Checkpoint>().SetActive(false);
+		Util.GetYoyoBody().world.GetCheckpoint(1).go.GetComponent<Checkpoint>().SetActive(false);
 		Destroy(paddle_ptr.gameObject);
 
 		Camera.main.GetComponentInParent<CameraController>().VisitCheckpoint(0);

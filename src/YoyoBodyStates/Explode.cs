@@ -3,6 +3,7 @@ using Lean;
 
 namespace YoyoBodyStates {
     public class Explode : State {
+        public const string state_name = "Explode";
         YoyoBody yoyo;
 
         void Start() {

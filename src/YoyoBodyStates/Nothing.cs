@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace YoyoBodyStates {
 	public class Nothing : State {
+        public const string state_name = "Nothing";
         YoyoBody yoyo;
 
         void Start() {

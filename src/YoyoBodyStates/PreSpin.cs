@@ -3,6 +3,7 @@ using Lean;
 
 namespace YoyoBodyStates {
     public class PreSpin : State {
+        public const string state_name = "PreSpin";
         // I am the pivot for the string to spin.
         YoyoBody yoyo;
 

@@ -3,6 +3,7 @@ using Lean;
 
 namespace YoyoBodyStates {
     public class Relaunch : State {
+        public const string state_name = "Relaunch";
         YoyoBody yoyo;
         YoyoLoop loop;
         

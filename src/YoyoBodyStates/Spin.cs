@@ -7,6 +7,7 @@ namespace YoyoBodyStates {
     /// paired so the step listener and launching flag are undone.
     /// </summary>
     public class Spin : State {
+        public const string state_name = "Spin";
 
         private YoyoBody yoyo;
 
@@ -21,7 +22,7 @@ namespace YoyoBodyStates {
             yoyo.SetSpinSpeed(SpinSpeed.FAST);
             yoyo.yoyo_string.verlet.OnAfterStep += AfterStepListener;
             // Timer starts only when launching from the first checkpoint.
-            if (yoyo.world.FindHighestActiveCheckpoint().data.idx == 0) {
+            if (((CheckpointData)yoyo.world.FindHighestActiveCheckpoint().data).idx == 0) {
                 yoyo.initial_launch_time = Time.unscaledTime;
             }
 

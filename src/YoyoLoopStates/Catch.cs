@@ -198,7 +198,7 @@ namespace YoyoLoopStates {
         if (yoyo.last_launch_quality > 0.9f) yoyo.turbo = new Vector2(0, 10);
         yoyo.SetSpinSpeed(SpinSpeed.FAST);
         string d = "cp_";
-        if (yoyo.world.world_id == World.WORLD_ID.NORMAL) {
+        if (yoyo.world.world_id == WorldID.EARTH) {
           WorldObject checkpoint = yoyo.world.FindNearestCheckpoint(yoyo.transform.localPosition);
           d += ((CheckpointData)checkpoint.data).idx;
         } else {
