@@ -21,7 +21,7 @@ static class Program {
 		Scenes.BuildStartup();
 		Run(3);
 		string line;
-		while ((line = Console.ReadLine()) != null && Command(line.Trim().Split(' ', 3))) Run(3);
+		while ((line = Console.ReadLine()) != null && Command(line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries))) Run(3);
 	}
 
 	// Runs frames; prints a line when the scene (its top object tagged "scene_root") changes.
@@ -35,8 +35,16 @@ static class Program {
 	}
 
 	static bool Command (string[] a) {
+		try { return Do(a); }
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) {
+			Console.WriteLine("[host] bad command: " + string.Join(" ", a));
+			return true;
+		}
+	}
+
+	static bool Do (string[] a) {
 		float F (int i) => float.Parse(a[i], CultureInfo.InvariantCulture);
-		switch (a[0]) {
+		switch (a.Length > 0 ? a[0] : "") {
 			case "": return true;
 			case "quit": return false;
 			case "wait": Run(Mathf.RoundToInt(F(1) / EngineHost.frameDelta)); return true;
@@ -50,8 +58,8 @@ static class Program {
 				return true;
 			case "click":
 			case "type":
-				var target = a.Length > 1 ? GameObject.Find(a[1]) : null;
-				if (!target) Console.WriteLine("[host] no active object named " + (a.Length > 1 ? a[1] : ""));
+				var target = GameObject.Find(a[1]);
+				if (!target) Console.WriteLine("[host] no active object named " + a[1]);
 				else if (a[0] == "click") StandaloneInputModule.Click(target);
 				else if (target.GetComponent<InputField>() is InputField field) {
 					field.text = a.Length > 2 ? a[2] : "";

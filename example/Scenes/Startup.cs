@@ -59,21 +59,22 @@ public static partial class Scenes {
 	// The object named and tagged "root" with every service the scripts fetch from Util.GetRoot().
 	static GameObject Root (AudioMixer mixer, VerticalShutterTransition shutter_fab) {
 		var root = Top("root", "root");
-		GameObject emitter;
-		using (EngineHost.Assets()) {
-			var source = new GameObject("audio_emitter", typeof(AudioSource)).GetComponent<AudioSource>();
-			source.playOnAwake = false;
-			source.outputAudioMixerGroup = mixer.FindMatchingGroups("affected")[0];
-			emitter = source.gameObject;
+		GameObject Emitter (string group) {
+			using (EngineHost.Assets()) {
+				var source = new GameObject(group + "_emitter", typeof(AudioSource)).GetComponent<AudioSource>();
+				source.playOnAwake = false;
+				source.outputAudioMixerGroup = mixer.FindMatchingGroups(group)[0];
+				return source.gameObject;
+			}
 		}
-		root.AddComponent<AudioPlayer>().audio_emitter_prefab = emitter;
-		root.AddComponent<BGMusic>().audio_emitter_prefab = emitter;
+		root.AddComponent<AudioPlayer>().audio_emitter_prefab = Emitter("affected");
+		root.AddComponent<BGMusic>().audio_emitter_prefab = Emitter("bgm");
 		root.AddComponent<AudioProvider>().things = Named<AudioClip>("gui_click_0 gui_click_1 panel_swoosh logo_miscellania_appearance clipboard_appear menu_loop menu_loop_minus_5db");
 		root.AddComponent<SceneManager>().vertical_shutter_fab = shutter_fab;
 		foreach (var t in new[] { typeof(PPSocial), typeof(SFX), typeof(KeyEvents), typeof(FunctionScheduler), typeof(RootController), typeof(AdHandler),
 				typeof(Util).Assembly.GetType("BRARELORAchievements"), typeof(YoyoDefProvider), typeof(IAPHandler), typeof(RootAchievementListeners), typeof(PPTouchKit) })
 			root.AddComponent(t);
-		root.AddComponent<PrefabProvider>().things = Named<GameObject>(new string[0]);
+		root.AddComponent<PrefabProvider>().things = new System.Collections.Generic.List<GameObject>();
 		var ids = Enum.GetNames(typeof(YoyoID)).Where(n => n != "NONE").Select(n => n.ToLower()).ToArray();
 		root.AddComponent<SpriteProvider>().things = Named<Sprite>(ids);
 		var particles = "wood_2 1 mushroom 2 lily_3 1 clock 1 moon 3 donut 4 peach 3 skull 1 leaf 1 gold 2 burger 3 pizza 3".Split(' ');

@@ -79,9 +79,8 @@ namespace UnityEngine.EventSystems {
             if (canvas != null)
                 foreach (var g in t.GetComponents<UI.Graphic>()) {
                     var rt = g.rectTransform;
-                    if (!g.enabled || !g.raycastTarget || rt == null || Blocked(t)) continue;
                     var cam = canvas.eventCamera;
-                    if (RectTransformUtility.RectangleContainsScreenPoint(rt, sp, cam))
+                    if (g.enabled && g.raycastTarget && rt != null && RectTransformUtility.RectangleContainsScreenPoint(rt, sp, cam) && !Blocked(t))
                         hits.Add(new Hit { go = g.gameObject, canvas = canvas, cam = cam, depth = hits.Count });
                 }
             for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), canvas, sp, hits);

@@ -185,7 +185,7 @@ namespace UnityEngine
             RunStarts();
             Send(Update);
             Resume(Coroutine.Wait.Frame);
-            afterUpdate?.Invoke();
+            try { afterUpdate?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
             Send(LateUpdate);
             Resume(Coroutine.Wait.EndOfFrame);
             for (int i = timed.Count - 1; i >= 0; i--) if (timed[i].t <= Time.time) { doomed.Add(timed[i].o); timed.RemoveAt(i); }

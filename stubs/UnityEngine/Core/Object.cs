@@ -140,7 +140,8 @@ namespace UnityEngine
                 if (v != null) f.SetValue(o, v);
             }
         }
-        static bool Composite(Type t) => t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && t != typeof(string);
+        static bool Composite(Type t) => t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t)
+            && !(t.Namespace ?? "").StartsWith("System");
 
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
@@ -181,7 +182,7 @@ namespace UnityEngine
                 r = dst;
                 return true;
             }
-            if (!t.IsValueType && !t.IsDefined(typeof(SerializableAttribute), false)) return false;
+            if (!t.IsValueType && !Composite(t)) return false;
             if (v == null) return true;
             var ty = v.GetType();
             var n = ty.IsValueType || ty.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null

@@ -24,11 +24,12 @@ namespace UnityEngine
                 if (a is GameObject g && typeof(Component).IsAssignableFrom(type)) return g.GetComponent(type);
                 return null;
             }
+            if (type == typeof(Object)) type = typeof(GameObject);
             if (blanks.TryGetValue((path, type), out var b) && b) return b;
             string n = path.Substring(path.LastIndexOf('/') + 1);
             using (EngineHost.Assets())
             {
-                if (type == typeof(Object) || type == typeof(GameObject)) b = new GameObject(n);
+                if (type == typeof(GameObject)) b = new GameObject(n);
                 else if (typeof(Component).IsAssignableFrom(type)) b = new GameObject(n).AddComponent(type);
                 else { b = (Object)Activator.CreateInstance(type); b.name = n; }
             }
