@@ -10,7 +10,7 @@ using TMPro;
 
 // The Unity player's part: builds the startup scene, runs the game at 40 frames a second and
 // reads commands from standard input, one a line (see README).
-static class Program {
+public static class Program {
 
 	static GameObject scene_root;
 	static Vector2 touch;
@@ -21,11 +21,18 @@ static class Program {
 		Scenes.BuildStartup();
 		Run(3);
 		string line;
-		while ((line = Console.ReadLine()) != null && Command(line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries))) Run(3);
+		while ((line = Console.ReadLine()) != null && Do(line)) { }
+	}
+
+	// One typed command, then a few frames so it lands; false on quit.
+	public static bool Do (string line) {
+		bool go_on = Command(line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
+		if (go_on) Run(3);
+		return go_on;
 	}
 
 	// Runs frames; prints a line when the scene (its top object tagged "scene_root") changes.
-	static void Run (int frames) {
+	public static void Run (int frames) {
 		for (int i = 0; i < frames; i++) {
 			EngineHost.Frame();
 			var root = GameObject.FindWithTag("scene_root");
