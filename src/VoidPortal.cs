@@ -113,10 +113,9 @@ public class VoidPortal : UnityEngine.MonoBehaviour {
                                 .SetLoops(9999);
 
                             countdown.SetTime(60);
-                            yoyo.world.GenerateVoid(World.LayerToLayerTransform(10, 0, gameObject.GetComponent<WorldObjectRef>().wo.position.y));
-
                             // Leaves with the original approach speed plus 10 upward.
                             yoyo.velocity = new UnityEngine.Vector2(0, og_vel) + new UnityEngine.Vector2(0, 10);
+                            yoyo.world.GenerateVoid(World.LayerToLayerTransform(10, 0, gameObject.GetComponent<WorldObjectRef>().wo.position.y));
                             UnityEngine.Object.FindObjectOfType<TutorialRunner>().RunVoidBanter(() => {
                                 gradient_tween.Kill(false);
                                 Destroy(blocker_go);

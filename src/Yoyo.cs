@@ -101,7 +101,7 @@ public class Yoyo : MonoBehaviour {
   public void Explode(ExplosionType type = ExplosionType.NONE_SPECIFIED){
     // Ignored while already exploding, so repeated death triggers make only one explosion.
     if (this.body.GetComponent<StateMachine>().GetCurrentStateName() != YoyoBodyStates.Explode.state_name) {
-      GetComponent<Blackboard>().Set<ExplosionType>("requested_explosion_type", type);
+      this.body.GetComponent<Blackboard>().Set<ExplosionType>("requested_explosion_type", type);
       Util.time_scale = 1f;
       // The loop is set loose before the body explodes, detaching the string.
       this.loop.GetComponent<StateMachine>().SetState<YoyoLoopStates.Loose>();

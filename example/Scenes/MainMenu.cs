@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public static partial class Scenes {
 
 	// The main_menu scene: MainMenuScreen with its canvas ("content" fades out when leaving), the
-	// title art and the e-mail sign-up form.
+	// title art, the e-mail sign-up form, the depot button and the sign-in button.
 	public static void BuildMainMenu () {
 		var top = Top("main_menu", "scene_root", Util.GetRoot().transform);
 		var screen = top.AddComponent<MainMenuScreen>();
@@ -16,6 +16,8 @@ public static partial class Scenes {
 		form.submit_button = Button<Button>("submit_button", form.transform, "SUBMIT", 64, 20, 38, -98);
 		form.hater_button = Button<Button>("hater_button", form.transform, "NO THANKS", 64, 20, -38, -98);
 		form.main_menu_screen = screen;
+		screen.depot_button = Button<Button>("depot_button", content.transform, "YOYO DEPOT", 80, 14, 0, -122);
+		screen.google_login_button = Button<Button>("google_login_button", content.transform, "", 120, 14, 0, -142).gameObject.AddComponent<GoogleLoginButton>();
 		screen.loader_go = Ui<Image>("loader_go", canvas.transform, 32, 32).gameObject;
 		top.SetActive(true);
 	}

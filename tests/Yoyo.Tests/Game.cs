@@ -20,6 +20,7 @@ static class Game {
 		}
 		if (json != null) File.WriteAllText(Path.Combine(save_dir, "profile.json"), json);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", save_dir);
+		Directory.CreateDirectory("/sdcard");
 		EngineHost.Reset();
 		Scenes.BuildStartup();
 		Program.Run(3);
@@ -28,6 +29,8 @@ static class Game {
 	public static void Do (params string[] lines) {
 		foreach (var line in lines) Program.Do(line);
 	}
+
+	public static string Text (string name) => GameObject.Find(name).GetComponentInChildren<UnityEngine.UI.Text>().text;
 
 	public static string Scene => GameObject.FindWithTag("scene_root")?.name;
 
