@@ -38,6 +38,7 @@ public static partial class Scenes {
 			BodyFabs(body);
 			screen.pause_overlay_fab = OverlayMenuFab();
 			tutorial.tap_capturer_fab = Stretch(Go("tap_capturer", null, typeof(Image), typeof(TapCapturer)));
+			TutorialFabs(tutorial);
 		}
 		Hud(canvas.transform, screen, tutorial);
 		top.SetActive(true);
@@ -156,20 +157,7 @@ public static partial class Scenes {
 		menu.blocker = Stretch(Go("blocker", t, typeof(Image))).AddComponent<Blocker>();
 		menu.blocker.gameObject.SetActive(false);
 
-		var gauge = Ui<GoldGauge>("gold_gauge", t, 60, 16, 0, 140);
-		gauge.container = Button<Button>("container", gauge.transform, null, 60, 16).transform;
-		gauge.text = Label("text", gauge.container, "0", 60, 16);
-		var tx = Ui<CanvasGroup>("gold_transaction", null, 60, 16).gameObject.AddComponent<GoldTransaction>();
-		tx.credit_clip = Art<AudioClip>("gold_credit");
-		tx.debit_clip = Art<AudioClip>("gold_debit");
-		tx.gold_text = Label("gold_text", tx.transform, "", 30, 16, 15);
-		tx.tx_text = Label("tx_text", tx.transform, "", 20, 16, -20);
-		tx.tx_icon_image = Ui<Image>("tx_icon_image", tx.transform, 10, 10, -5);
-		tx.tx_icon_image.gameObject.AddComponent<LayoutElement>();
-		foreach (var n in "gem ad android_share ios_share iap level resurrection yoyo".Split(' '))
-			typeof(GoldTransaction).GetField(n + "_icon").SetValue(tx, Art<Sprite>(n + "_icon"));
-		gauge.transaction_fab = tx.gameObject;
-		menu.gold_gauge = gauge;
+		var gauge = menu.gold_gauge = GoldGaugeUi(t, 0, 140);
 
 		var share = Button<Button>("share_button", t, "SHARE", 60, 20, 0, 70).gameObject.AddComponent<ShareButton>();
 		share.android_share_button_up = Art<Sprite>("android_share_button_up");

@@ -35,7 +35,8 @@ public static partial class Scenes {
 		return c;
 	}
 
-	// World.prefabs: every spawned world object has Parallax and WorldObjectRef.
+	// World.prefabs: every spawned world object has Parallax and WorldObjectRef ("wedge" only comes
+	// from WorldObjectFactory.MakeWedge, which World itself never calls).
 	public static List<GameObject> WorldFabs () {
 		GameObject Fab (string name, params Type[] types) =>
 			Go(name, null, new[] { typeof(Parallax), typeof(WorldObjectRef), typeof(SpriteRenderer) }.Concat(types).ToArray());
@@ -44,10 +45,8 @@ public static partial class Scenes {
 		Collider(asteroid.gameObject, 0.15f);
 		asteroid.smash_clip = Art<AudioClip>("asteroid_smash");
 		var explosion = Go("asteroid_explosion", null, typeof(SpriteRenderer), typeof(Animator), typeof(DestroyOnAnimComplete)).AddComponent<AsteroidExplosion>();
-		explosion.large_0 = Art<RuntimeAnimatorController>("asteroid_explosion_large_0");
-		explosion.large_1 = Art<RuntimeAnimatorController>("asteroid_explosion_large_1");
-		explosion.small_0 = Art<RuntimeAnimatorController>("asteroid_explosion_small_0");
-		explosion.small_1 = Art<RuntimeAnimatorController>("asteroid_explosion_small_1");
+		foreach (var n in "large_0 large_1 small_0 small_1".Split(' '))
+			typeof(AsteroidExplosion).GetField(n).SetValue(explosion, Art<RuntimeAnimatorController>("asteroid_explosion_" + n));
 		asteroid.explosion_fab = explosion.gameObject;
 		var booster = Fab("booster").AddComponent<Booster>();
 		Collider(booster.gameObject, 0.2f);
@@ -69,7 +68,9 @@ public static partial class Scenes {
 		Anim(portal.entry_fx_fab, "void_entry_fx");
 		portal.gradient = new Gradient();
 		portal.entry_clip = Art<AudioClip>("void_entry");
-		return new[] { Fab("simple_world_object"), Fab("animated_world_object", typeof(Animator)), Fab("ground"), Fab("saturn_rings"),
+		var wedge = Fab("wedge", typeof(PolygonCollider2D), typeof(PolygonalYoyoCollider), typeof(Wedge));
+		wedge.GetComponent<PolygonCollider2D>().points = new[] { new Vector2(-0.2f, 0), new Vector2(0.2f, 0), new Vector2(0, 0.3f) };
+		return new[] { wedge, Fab("simple_world_object"), Fab("animated_world_object", typeof(Animator)), Fab("ground"), Fab("saturn_rings"),
 			Anim(Fab("satellite_dish"), "satellite_dish").gameObject, asteroid.gameObject, booster.gameObject, gem.gameObject, checkpoint.gameObject, portal.gameObject }.ToList();
 	}
 
@@ -177,5 +178,21 @@ public static partial class Scenes {
 			t.gameObject.AddComponent<MeshRenderer>();
 		}
 		return marker;
+	}
+
+	// The tutorial's throw hint (a world sprite), steering hint and pointer with its animated arrow.
+	static void TutorialFabs (TutorialRunner tutorial) {
+		tutorial.how_to_throw_fab = Go("how_to_throw", null, typeof(SpriteRenderer));
+		Anim(tutorial.how_to_throw_fab, "how_to_throw");
+		var steer = Ui<CanvasGroup>("steer_instruction", null, 60, 30);
+		Ui<Image>("arrow", steer.transform, 30, 30);
+		tutorial.steer_instruction_fab = steer.gameObject;
+		var pointer = Ui<Text>("tutorial_pointer", null, 120, 30);
+		pointer.gameObject.AddComponent<TutorialPointer>();
+		var arrow = Ui<Image>("arrow", pointer.transform, 16, 16).gameObject.AddComponent<AnimatedImage>();
+		arrow.frames = Named<Sprite>("arrow_0 arrow_1");
+		arrow.fps = 8;
+		arrow.use_unscaled_time = true;
+		tutorial.tutorial_pointer_fab = pointer.gameObject;
 	}
 }

@@ -20,6 +20,7 @@ public static partial class Scenes {
 			shutter_fab = ShutterFab();
 		}
 		UnityEngine.SceneManagement.SceneManager.Register("main_menu", BuildMainMenu);
+		UnityEngine.SceneManagement.SceneManager.Register("play", BuildPlay);
 		UnityEngine.SceneManagement.SceneManager.Register("yoyo_depot", BuildDepot);
 
 		var root = Root(mixer, shutter_fab);
