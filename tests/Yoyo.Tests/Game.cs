@@ -22,6 +22,7 @@ static class Game {
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", save_dir);
 		Directory.CreateDirectory("/sdcard");
 		EngineHost.Reset();
+		UnityEngine.Random.InitState(1);
 		Scenes.BuildStartup();
 		Program.Run(3);
 	}

@@ -1,0 +1,145 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The play scene, from the menu's no-thanks button, with a saved profile past the tutorial.
+public class PlayTests {
+
+	static YoyoBody Body => Util.GetYoyoBody();
+	static World World => Body.world;
+	static string State (Component c) => State(c.gameObject);
+	static string State (GameObject c) => c.GetComponent<StateMachine>().GetCurrentStateName();
+	static int Points => UnityEngine.Object.FindObjectOfType<PointsStorage>().GetNumPoints();
+	static string Countdown => GameObject.Find("countdown").GetComponent<UnityEngine.UI.Text>().text;
+
+	public static void Open (int gold = 200) {
+		Game.Start(Game.Veteran(gold));
+		Game.Do("wait 1", "click hater_button", "wait 3");
+	}
+
+	static string At (Transform t) {
+		Vector2 p = Camera.main.WorldToScreenPoint(t.position);
+		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
+	}
+
+	// Presses on the loop, pulls up to the top of the screen and lets go.
+	public static void Throw () {
+		string loop = At(Body.yoyo_loop.transform);
+		Game.Do("press " + loop, "drag " + loop.Split(' ')[0] + " 960", "release");
+	}
+
+	static bool WaitFor (Func<bool> cond, float seconds) {
+		for (int i = 0; i < seconds * 40 && !cond(); i++) Program.Run(1);
+		return cond();
+	}
+
+	// Puts the flying yoyo at a height (root space) going up, as a long throw would.
+	static void Place (float y, float vy) {
+		Body.transform.localPosition = new Vector3(0, y, Body.transform.localPosition.z);
+		Body.velocity = new Vector2(0, vy);
+		World.ResetSpawnAlgo();
+	}
+
+	static void Add (WorldObject wo) {
+		typeof(World).GetMethod("AddObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(World, new object[] { wo });
+	}
+
+	[Fact]
+	public void ThePlaySceneOpensWithTheWorldTheYoyoAndTheCountdown () {
+		Open();
+		Assert.Equal("play", Game.Scene);
+		Assert.True(GameObject.Find("ground(Clone)"));
+		Assert.Equal("2:00", Countdown);
+		Assert.Equal("PreSpin", State(Body));
+		Assert.Equal("Undeployed", State(Body.yoyo_loop));
+	}
+
+	[Fact]
+	public void AThrowFliesAndIsCaughtAndRelaunchedAndAMissedCatchExplodes () {
+		Open();
+		float camera_y = Camera.main.transform.position.y;
+		Throw();
+		Assert.Equal("Fly", State(Body));
+		Game.Do("wait 1");
+		Assert.NotEqual("2:00", Countdown);
+		Assert.True(Camera.main.transform.position.y > camera_y);
+		Assert.NotEqual("0 MILES", GameObject.Find("current_height_value_text").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.True(WaitFor(() => GameObject.Find("diminishing_circle(Clone)"), 5));
+		Game.Do("press " + At(Body.yoyo_loop.transform), "wait 0.1");
+		Assert.Equal("Relaunch", State(Body));
+		Assert.True(Points > 0);
+		Game.Do("release");
+		Assert.Equal("Fly", State(Body));
+		Assert.True(WaitFor(() => State(Body) == "Explode", 12));
+		Assert.True(WaitFor(() => GameObject.Find("main_heading"), 3));
+		Assert.Equal("Oops!", GameObject.Find("main_heading").GetComponent<UnityEngine.UI.Text>().text);
+	}
+
+	[Fact]
+	public void AWeakThrowMisfires () {
+		Open();
+		string loop = At(Body.yoyo_loop.transform);
+		Game.Do("press " + loop, "drag " + loop.Split(' ')[0] + " " + (int.Parse(loop.Split(' ')[1]) + 20), "release");
+		Assert.Equal("Misfire", State(Body));
+		Assert.True(WaitFor(() => State(Body) == "Explode", 5));
+	}
+
+	[Fact]
+	public void TheCountdownsEndExplodesTheYoyoAsANormalExplosion () {
+		Open();
+		Game.Do("press " + At(Body.yoyo_loop.transform));
+		UnityEngine.Object.FindObjectOfType<Countdown>().SetTime(2);
+		Assert.True(WaitFor(() => State(Body) == "Explode", 4));
+		Assert.Equal("0:00", Countdown);
+		Assert.Equal(ExplosionType.NORMAL_EXPLOSION, Body.GetComponent<Blackboard>().Get("requested_explosion_type", ExplosionType.NONE_SPECIFIED));
+	}
+
+	[Fact]
+	public void PassingACheckpointActivatesItShowsItsTrickAndAddsItsPoints () {
+		Open();
+		Throw();
+		var cp = World.GetCheckpoint(1);
+		Place(World.LayerToLayerTransform(cp.layer, 0, cp.position.y) - 3, 22);
+		Assert.True(WaitFor(() => ((CheckpointData)cp.data).is_active, 2));
+		Assert.True(WaitFor(() => Points == 100, 4));
+		var tricks = GameObject.Find("tricks_display").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text);
+		Assert.Contains("I BELIEVE YOU CAN FLY", tricks);
+		Assert.Same(cp, World.FindHighestActiveCheckpoint());
+	}
+
+	[Fact]
+	public void AGemIsCollectedAndABoosterPushesTheYoyoUp () {
+		Open();
+		Throw();
+		float y = Body.transform.localPosition.y + 1.5f;
+		var gem = WorldObjectFactory.MakePoint(Body.transform.localPosition.x, World.LayerToLayerTransform(0, 2, y), 2);
+		Add(gem);
+		Assert.True(WaitFor(() => !gem.is_alive, 1));
+		Assert.True(Points > 0);
+
+		y = Body.transform.localPosition.y + 1.5f;
+		Add(WorldObjectFactory.MakeBooster(Body.transform.localPosition.x, World.LayerToLayerTransform(0, 2, y), 2));
+		Assert.True(WaitFor(() => Body.turbo.y > 0, 1));
+	}
+
+	[Fact]
+	public void ReachingThePortalGeneratesTheVoid () {
+		Open();
+		Throw();
+		var portal = World.layer_objects[10].Find(w => w.prefab_path == "void_portal");
+		Place(World.LayerToLayerTransform(10, 0, portal.position.y) - 12, 20);
+		Assert.True(WaitFor(() => World.world_id == WorldID.VOID, 10));
+		Assert.True(WaitFor(() => State(Body) == "Fly", 30));
+		Assert.True(Body.velocity.y > 20);
+	}
+
+	[Fact]
+	public void LayersConvertHeightsByTheirParallax () {
+		Assert.Equal(10f, World.LayerToLayerTransform(0, 0, 10f));
+		float up = World.LayerToLayerTransform(0, 10, 10f);
+		Assert.True(up < 10f);
+		Assert.Equal(10f, World.LayerToLayerTransform(10, 0, up), 3);
+	}
+}
