@@ -142,4 +142,20 @@ public class PlayTests {
 		Assert.True(up < 10f);
 		Assert.Equal(10f, World.LayerToLayerTransform(10, 0, up), 3);
 	}
+
+	[Fact]
+	public void TheStringHangsFromItsPinAndNeverStretchesPastItsLimit () {
+		Game.Start(Game.Veteran());
+		var verlet = new GameObject("verlet").AddComponent<VerletSystem>();
+		Vector2 ends = verlet.InitializeString(2, 4);
+		VerletParticle head = verlet.GetParticle((int)ends.x), tail = verlet.GetParticle((int)ends.y);
+		verlet.AddConstraint(new PinConstraint(head, head.pos));
+		verlet.EnableIntegration();
+		Program.Run(200);
+		Assert.True(Vector2.Distance(new Vector2(0, 0.86f), head.pos) < 0.01f);
+		Assert.True(tail.pos.y < head.pos.y - 1.9f);
+		verlet.gravity = new Vector2(0, -400);
+		Program.Run(40);
+		Assert.True(Vector2.Distance(head.pos, tail.pos) <= 2 * 1.25f + 0.01f);
+	}
 }
