@@ -235,6 +235,8 @@ public class TutorialRunner : MonoBehaviour
 			Util.SetPause(false);
 		}
 
+		// Relaunch's Start spawns the indicator, a frame after the state changed.
+		yield return 0;
 		RelaunchIndicator relaunch_indicator = FindObjectOfType<RelaunchIndicator>();
 
 		// The release pointer sits on the side opposite the relaunch direction, 28 units away, and

@@ -37,7 +37,6 @@ public static partial class Scenes {
 			marker.marker_fab = MarkerFab();
 			BodyFabs(body);
 			screen.pause_overlay_fab = OverlayMenuFab();
-			tutorial.tap_capturer_fab = Stretch(Go("tap_capturer", null, typeof(Image), typeof(TapCapturer)));
 			TutorialFabs(tutorial);
 		}
 		Hud(canvas.transform, screen, tutorial);
@@ -113,10 +112,7 @@ public static partial class Scenes {
 		using (EngineHost.Assets()) screen.tricks_display.trick_text_prefab = TrickTextFab();
 
 		screen.pause_button = Button<Button>("pause_button", canvas, null, 20, 20, 74, 145);
-		var pause = screen.pause_button.gameObject.AddComponent<PauseButton>();
-		pause.play_screen = screen;
-		pause.pause_sprite = Art<Sprite>("pause");
-		pause.play_sprite = Art<Sprite>("play");
+		screen.pause_button.GetComponent<Image>().sprite = Art<Sprite>("pause");
 		var row = Ui<RectTransform>("change_direction", canvas, 40, 40, 0, -90);
 		screen.change_direction_button = Button<Button>("change_direction_button", row, null, 32, 32);
 		row.gameObject.SetActive(false);
@@ -133,52 +129,5 @@ public static partial class Scenes {
 		screen.debug_panel = debug;
 		screen.scientist = tutorial.scientist = scientist;
 		tutorial.pause_button = screen.pause_button;
-	}
-
-	// The pause / retry overlay menu (PlayScreen.pause_overlay_fab), as far as pausing and the retry
-	// path need: heading, buttons, ad area, gold gauge, blocker, and the checkpoint retry dialog.
-	public static GameObject OverlayMenuFab () {
-		var menu = Stretch(Go("overlay_menu", null, typeof(Image))).AddComponent<PlayScreenOverlayMenu>();
-		var t = menu.transform;
-		menu.overlay_fab = Stretch(Go("overlay", null, typeof(Image)));
-		Label("main_heading", t, "", 120, 24, 0, 110);
-		var row = Ui<RectTransform>("button_row", t, 160, 24, 0, -100);
-		Button<PPButton>("browse_button", row, "YOYOS", 36, 20, -60);
-		menu.social_button = Button<PPButton>("social_button", row, "SOCIAL", 36, 20, -20);
-		menu.settings_button = Button<PPButton>("settings_button", row, "SETTINGS", 36, 20, 20);
-		menu.home_button = Button<Button>("home_button", row, "HOME", 36, 20, 60);
-		menu.try_again_button = Button<PPButton>("try_again_button", t, "TRY AGAIN", 100, 24, 0, -40);
-		menu.play_button = Button<Button>("play_button", t, "PLAY", 100, 24, 0, -40);
-		menu.ad_area = Ui<RectTransform>("ad_area", t, 140, 30, 0, 20).gameObject;
-		menu.ad_button = Button<Button>("ad_button", menu.ad_area.transform, "WATCH AN AD", 100, 24);
-		menu.ad_waiting_area = Ui<RectTransform>("ad_waiting_area", t, 140, 50, 0, 20).gameObject;
-		menu.ad_timer_text = Label("ad_timer_text", Ui<RectTransform>("ad_timer_row", menu.ad_waiting_area.transform, 140, 16, 0, -16), "", 140, 16);
-		Tmp("fact_text", menu.ad_waiting_area.transform, "", 140, 30, 0, 8);
-		menu.blocker = Stretch(Go("blocker", t, typeof(Image))).AddComponent<Blocker>();
-		menu.blocker.gameObject.SetActive(false);
-
-		var gauge = menu.gold_gauge = GoldGaugeUi(t, 0, 140);
-
-		var share = Button<Button>("share_button", t, "SHARE", 60, 20, 0, 70).gameObject.AddComponent<ShareButton>();
-		share.android_share_button_up = Art<Sprite>("android_share_button_up");
-		share.android_share_button_down = Art<Sprite>("android_share_button_down");
-		share.reward_label = Label("reward_label", share.transform, "+200", 30, 12, 40).gameObject;
-		share.reward_label.SetActive(false);
-		share.gold_gauge = gauge;
-		share.blocker = menu.blocker;
-		menu.share_button = share.GetComponent<Button>();
-
-		var retry = Stretch(Go("retry_dialog", null, typeof(Dialog))).AddComponent<RetryDialog>();
-		var dialog = retry.GetComponent<Dialog>();
-		dialog.content = Ui<Image>("content", retry.transform, 140, 100).rectTransform;
-		retry.beginning_button = Button<PPButton>("beginning_button", dialog.content, "BEGINNING", 100, 20, 0, 20);
-		retry.resurrect_button = Button<PPButton>("resurrect_button", dialog.content, "CHECKPOINT", 100, 20, 0, -10);
-		var price = Ui<OutlinedText>("price_text", retry.resurrect_button.transform, 40, 16, 30);
-		Label("outline", price.transform, "", 40, 16);
-		Label("fill", price.transform, "", 40, 16);
-		dialog.blocker_go = Stretch(Go("blocker", retry.transform, typeof(Image)));
-		dialog.blocker_go.SetActive(false);
-		menu.retry_dialog_fab = retry.gameObject;
-		return menu.gameObject;
 	}
 }

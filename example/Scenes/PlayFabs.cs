@@ -179,20 +179,4 @@ public static partial class Scenes {
 		}
 		return marker;
 	}
-
-	// The tutorial's throw hint (a world sprite), steering hint and pointer with its animated arrow.
-	static void TutorialFabs (TutorialRunner tutorial) {
-		tutorial.how_to_throw_fab = Go("how_to_throw", null, typeof(SpriteRenderer));
-		Anim(tutorial.how_to_throw_fab, "how_to_throw");
-		var steer = Ui<CanvasGroup>("steer_instruction", null, 60, 30);
-		Ui<Image>("arrow", steer.transform, 30, 30);
-		tutorial.steer_instruction_fab = steer.gameObject;
-		var pointer = Ui<Text>("tutorial_pointer", null, 120, 30);
-		pointer.gameObject.AddComponent<TutorialPointer>();
-		var arrow = Ui<Image>("arrow", pointer.transform, 16, 16).gameObject.AddComponent<AnimatedImage>();
-		arrow.frames = Named<Sprite>("arrow_0 arrow_1");
-		arrow.fps = 8;
-		arrow.use_unscaled_time = true;
-		tutorial.tutorial_pointer_fab = pointer.gameObject;
-	}
 }

@@ -76,7 +76,7 @@ public static partial class Scenes {
 		foreach (var t in new[] { typeof(PPSocial), typeof(SFX), typeof(KeyEvents), typeof(FunctionScheduler), typeof(RootController), typeof(AdHandler),
 				typeof(Util).Assembly.GetType("BRARELORAchievements"), typeof(YoyoDefProvider), typeof(IAPHandler), typeof(RootAchievementListeners), typeof(PPTouchKit) })
 			root.AddComponent(t);
-		root.AddComponent<PrefabProvider>().things = new System.Collections.Generic.List<GameObject>();
+		root.AddComponent<PrefabProvider>().things = new System.Collections.Generic.List<GameObject> { ErrorDialogFab() };
 		var ids = Enum.GetNames(typeof(YoyoID)).Where(n => n != "NONE").Select(n => n.ToLower()).ToArray();
 		root.AddComponent<SpriteProvider>().things = Named<Sprite>(ids);
 		var particles = "wood_2 1 mushroom 2 lily_3 1 clock 1 moon 3 donut 4 peach 3 skull 1 leaf 1 gold 2 burger 3 pizza 3".Split(' ');

@@ -208,7 +208,8 @@ namespace UnityEngine
             if (o is GameObject go)
             {
                 SyncTree(go.tr, false);
-                Kill(go.tr);
+                Kill(go.tr, false);
+                Kill(go.tr, true);
                 var t = go.tr;
                 if (t.par != null) t.par.children.Remove(t); else roots.Remove(t);
             }
@@ -223,11 +224,12 @@ namespace UnityEngine
             }
             else o.destroyed = true;
         }
-        static void Kill(Transform t)
+        // As Unity: every OnDestroy of the hierarchy runs while all of it is still alive, then it is gone.
+        static void Kill(Transform t, bool gone)
         {
-            foreach (var c in t.go.comps.ToArray()) { if (c.awoken && !c.destroyed) Call(c, OnDestroy); c.destroyed = true; }
-            t.go.destroyed = true;
-            foreach (var k in t.children.ToArray()) Kill(k);
+            foreach (var c in t.go.comps.ToArray()) if (gone) c.destroyed = true; else if (c.awoken && !c.destroyed) Call(c, OnDestroy);
+            if (gone) t.go.destroyed = true;
+            foreach (var k in t.children.ToArray()) Kill(k, gone);
         }
 
         /// <summary>Destroys every object and resets the engine's statics; then raises resetting.</summary>

@@ -42,7 +42,9 @@ namespace UnityEngine
 
         public void Render()
         {
-            if (targetTexture != null) System.Array.Fill(targetTexture.Pixels, backgroundColor);
+            if (targetTexture == null) return;
+            targetTexture.Create(); // as Unity: a render texture is created on first use
+            System.Array.Fill(targetTexture.Pixels, backgroundColor);
         }
     }
 }
