@@ -21,6 +21,11 @@ static class Game {
 		if (json != null) File.WriteAllText(Path.Combine(save_dir, "profile.json"), json);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", save_dir);
 		Directory.CreateDirectory("/sdcard");
+		// The game's own statics live as long as the process, which a real run never outlives.
+		Util.time_scale = 1;
+		Util.SetPause(false);
+		foreach (var f in new[] { "store_controller", "store_extension_provider" })
+			typeof(IAPHandler).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		EngineHost.Reset();
 		UnityEngine.Random.InitState(1);
 		Scenes.BuildStartup();

@@ -7,19 +7,19 @@ using Xunit;
 // The play scene, from the menu's no-thanks button, with a saved profile past the tutorial.
 public class PlayTests {
 
-	static YoyoBody Body => Util.GetYoyoBody();
-	static World World => Body.world;
-	static string State (Component c) => State(c.gameObject);
-	static string State (GameObject c) => c.GetComponent<StateMachine>().GetCurrentStateName();
-	static int Points => UnityEngine.Object.FindObjectOfType<PointsStorage>().GetNumPoints();
-	static string Countdown => GameObject.Find("countdown").GetComponent<UnityEngine.UI.Text>().text;
+	public static YoyoBody Body => Util.GetYoyoBody();
+	public static World TheWorld => Body.world;
+	public static string State (Component c) => State(c.gameObject);
+	public static string State (GameObject c) => c.GetComponent<StateMachine>().GetCurrentStateName();
+	public static int Points => UnityEngine.Object.FindObjectOfType<PointsStorage>().GetNumPoints();
+	public static string Clock => GameObject.Find("countdown").GetComponent<UnityEngine.UI.Text>().text;
 
 	public static void Open (int gold = 200) {
 		Game.Start(Game.Veteran(gold));
 		Game.Do("wait 1", "click hater_button", "wait 3");
 	}
 
-	static string At (Transform t) {
+	public static string At (Transform t) {
 		Vector2 p = Camera.main.WorldToScreenPoint(t.position);
 		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
 	}
@@ -30,20 +30,20 @@ public class PlayTests {
 		Game.Do("press " + loop, "drag " + loop.Split(' ')[0] + " 960", "release");
 	}
 
-	static bool WaitFor (Func<bool> cond, float seconds) {
+	public static bool WaitFor (Func<bool> cond, float seconds) {
 		for (int i = 0; i < seconds * 40 && !cond(); i++) Program.Run(1);
 		return cond();
 	}
 
 	// Puts the flying yoyo at a height (root space) going up, as a long throw would.
-	static void Place (float y, float vy) {
+	public static void Place (float y, float vy) {
 		Body.transform.localPosition = new Vector3(0, y, Body.transform.localPosition.z);
 		Body.velocity = new Vector2(0, vy);
-		World.ResetSpawnAlgo();
+		TheWorld.ResetSpawnAlgo();
 	}
 
 	static void Add (WorldObject wo) {
-		typeof(World).GetMethod("AddObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(World, new object[] { wo });
+		typeof(World).GetMethod("AddObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(TheWorld, new object[] { wo });
 	}
 
 	[Fact]
@@ -51,7 +51,7 @@ public class PlayTests {
 		Open();
 		Assert.Equal("play", Game.Scene);
 		Assert.True(GameObject.Find("ground(Clone)"));
-		Assert.Equal("2:00", Countdown);
+		Assert.Equal("2:00", Clock);
 		Assert.Equal("PreSpin", State(Body));
 		Assert.Equal("Undeployed", State(Body.yoyo_loop));
 	}
@@ -63,7 +63,7 @@ public class PlayTests {
 		Throw();
 		Assert.Equal("Fly", State(Body));
 		Game.Do("wait 1");
-		Assert.NotEqual("2:00", Countdown);
+		Assert.NotEqual("2:00", Clock);
 		Assert.True(Camera.main.transform.position.y > camera_y);
 		Assert.NotEqual("0 MILES", GameObject.Find("current_height_value_text").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.True(WaitFor(() => GameObject.Find("diminishing_circle(Clone)"), 5));
@@ -92,7 +92,7 @@ public class PlayTests {
 		Game.Do("press " + At(Body.yoyo_loop.transform));
 		UnityEngine.Object.FindObjectOfType<Countdown>().SetTime(2);
 		Assert.True(WaitFor(() => State(Body) == "Explode", 4));
-		Assert.Equal("0:00", Countdown);
+		Assert.Equal("0:00", Clock);
 		Assert.Equal(ExplosionType.NORMAL_EXPLOSION, Body.GetComponent<Blackboard>().Get("requested_explosion_type", ExplosionType.NONE_SPECIFIED));
 	}
 
@@ -100,13 +100,13 @@ public class PlayTests {
 	public void PassingACheckpointActivatesItShowsItsTrickAndAddsItsPoints () {
 		Open();
 		Throw();
-		var cp = World.GetCheckpoint(1);
+		var cp = TheWorld.GetCheckpoint(1);
 		Place(World.LayerToLayerTransform(cp.layer, 0, cp.position.y) - 3, 22);
 		Assert.True(WaitFor(() => ((CheckpointData)cp.data).is_active, 2));
 		Assert.True(WaitFor(() => Points == 100, 4));
 		var tricks = GameObject.Find("tricks_display").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text);
 		Assert.Contains("I BELIEVE YOU CAN FLY", tricks);
-		Assert.Same(cp, World.FindHighestActiveCheckpoint());
+		Assert.Same(cp, TheWorld.FindHighestActiveCheckpoint());
 	}
 
 	[Fact]
@@ -128,9 +128,9 @@ public class PlayTests {
 	public void ReachingThePortalGeneratesTheVoid () {
 		Open();
 		Throw();
-		var portal = World.layer_objects[10].Find(w => w.prefab_path == "void_portal");
+		var portal = TheWorld.layer_objects[10].Find(w => w.prefab_path == "void_portal");
 		Place(World.LayerToLayerTransform(10, 0, portal.position.y) - 12, 20);
-		Assert.True(WaitFor(() => World.world_id == WorldID.VOID, 10));
+		Assert.True(WaitFor(() => TheWorld.world_id == WorldID.VOID, 10));
 		Assert.True(WaitFor(() => State(Body) == "Fly", 30));
 		Assert.True(Body.velocity.y > 20);
 	}
