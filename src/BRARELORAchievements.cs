@@ -78,9 +78,10 @@ class BRARELORAchievements : MonoBehaviour {
             return;
         }
 
-        // Callers pass 0 to 1 and the service takes a percentage, so 0.43 is sent as 43. The cache
-        // is updated without waiting for the service to succeed.
-        float prog = value * 100f;
+        // Callers pass 0 to 1 and the service takes a percentage, so 0.43 is sent as 43. Rounded to
+        // a whole percent, as callers count whole steps (float drift sent 99.99999 on the 100th).
+        // The cache is updated without waiting for the service to succeed.
+        float prog = Mathf.Round(value * 100f);
         Social.Active.ReportProgress(id, prog, (bool is_success) => {});
         this.achievements[id].progress = prog;
     }

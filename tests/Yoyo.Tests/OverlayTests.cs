@@ -163,6 +163,22 @@ public class OverlayTests {
 	}
 
 	[Fact]
+	public void AfterTheVoidTheReviewIsAskedOnceAndItsAnswersReported () {
+		Open();
+		Throw();
+		var portal = TheWorld.layer_objects[10].Find(w => w.prefab_path == "void_portal");
+		Place(World.LayerToLayerTransform(10, 0, portal.position.y) - 12, 20);
+		Assert.True(WaitFor(() => TheWorld.world_id == WorldID.VOID && State(Body) == "Fly", 40));
+		Body.GetComponentInParent<Yoyo>().Explode();
+		Assert.True(WaitFor(() => GameObject.Find("review_dialog(Clone)"), 8));
+		Assert.Equal("Nice Throw!", Heading);
+		Assert.True(Game.Saved.GetProperty("has_been_asked_to_review").GetBoolean());
+		Game.Do("wait 0.5", "click yes_button", "click yes_button", "wait 1");
+		Assert.False(GameObject.Find("review_dialog(Clone)"));
+		Assert.Equal(2, Analytics.events.Count(e => e.Item1 == "review_plea_response"));
+	}
+
+	[Fact]
 	public void TheBackKeyPausesIsSwallowedByTheOverlayAndClosesADialog () {
 		Open();
 		Game.Do("key escape", "wait 0.5");
