@@ -42,14 +42,14 @@ public static class Program {
 	}
 
 	static bool Command (string[] a) {
-		try { return Do(a); }
+		try { return Execute(a); }
 		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) {
 			Console.WriteLine("[host] bad command: " + string.Join(" ", a));
 			return true;
 		}
 	}
 
-	static bool Do (string[] a) {
+	static bool Execute (string[] a) {
 		float F (int i) => float.Parse(a[i], CultureInfo.InvariantCulture);
 		switch (a.Length > 0 ? a[0] : "") {
 			case "": return true;

@@ -21,7 +21,19 @@ public class TutorialRunner : MonoBehaviour
 	[HideInInspector]
 	public TutorialStep last_completed_step = TutorialStep.None;
 
+	bool is_running;
+
+	// PlayScreen starts this on every reset. A run still waiting in its step goes on across the
+	// reset, so no second run is started beside it.
 	public IEnumerator RunTutorial()
+	{
+		if(is_running) yield break;
+		is_running = true;
+		yield return StartCoroutine(RunSteps());
+		is_running = false;
+	}
+
+	private IEnumerator RunSteps()
 	{
 		tap_capturer = (Instantiate(tap_capturer_fab) as GameObject).GetComponent<TapCapturer>();
 		tap_capturer.transform.SetParent(Util.GetGUICanvas().transform, false);
@@ -572,8 +584,8 @@ public class TutorialRunner : MonoBehaviour
 		scientist.transform.SetAsLastSibling();
 
 		TutorialPointer unlock_ptr = null;
-		// The unlock button may be missing. Then no pointer is placed, and a null entry is added
-		// to the listeners.
+		// The unlock button is hidden when the depot opens on an owned yoyo (one equipped before the
+		// tutorial): then no pointer is placed, and the browser's button takes taps once it shows.
 		GameObject unlock_button_go = GameObject.Find("unlock_button");
 		if(unlock_button_go != null)
 		{
@@ -584,7 +596,7 @@ public class TutorialRunner : MonoBehaviour
 
 		//player can buy either basic or unlock basic first
 		tap_capturer.listeners.Clear();
-		tap_capturer.listeners.Add(unlock_button_go);
+		tap_capturer.listeners.Add(FindObjectOfType<YoyoBrowser>().unlock_button.gameObject);
 
 		tap_capturer.transform.SetAsLastSibling();
 
