@@ -87,11 +87,7 @@ public static class Program {
 	// One active object a line, indented by depth: name, screen position (through the camera that
 	// renders it) and its text; a run of like-named leaf siblings is shown once with its count.
 	static void Print (Transform t, int depth) {
-		Canvas canvas = null;
-		for (var p = t; p; p = p.parent) canvas = p.GetComponent<Canvas>() ?? canvas;
-		var cam = canvas ? (canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera ?? Camera.main) : Camera.main;
-		var rt = t as RectTransform;
-		Vector2 at = RectTransformUtility.WorldToScreenPoint(cam, rt ? rt.TransformPoint(rt.rect.center) : t.position);
+		Vector2 at = ScreenPoint(t);
 		var line = new StringBuilder().Append(' ', 2 * depth).Append(t.name).AppendFormat(CultureInfo.InvariantCulture, " ({0:0}, {1:0})", at.x, at.y);
 		string text = t.GetComponent<OutlinedText>()?.text ?? t.GetComponent<Text>()?.text ?? t.GetComponent<TMP_Text>()?.text;
 		if (text != null) line.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
@@ -106,5 +102,14 @@ public static class Program {
 			if (same > 0) Console.WriteLine(new string(' ', 2 * depth + 2) + "(x" + (same + 1) + ")");
 			same = 0;
 		}
+	}
+
+	// Where an object shows on the screen, through the camera that renders it.
+	public static Vector2 ScreenPoint (Transform t) {
+		Canvas canvas = null;
+		for (var p = t; p; p = p.parent) canvas = p.GetComponent<Canvas>() ?? canvas;
+		var cam = canvas ? (canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera ?? Camera.main) : Camera.main;
+		var rt = t as RectTransform;
+		return RectTransformUtility.WorldToScreenPoint(cam, rt ? rt.TransformPoint(rt.rect.center) : t.position);
 	}
 }
