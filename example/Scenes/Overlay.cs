@@ -25,7 +25,7 @@ public static partial class Scenes {
 		menu.ad_timer_text = Label("ad_timer_text", Ui<RectTransform>("ad_timer_row", menu.ad_waiting_area.transform, 140, 16, 0, -16), "", 140, 16);
 		Tmp("fact_text", menu.ad_waiting_area.transform, "", 140, 30, 0, 8);
 		menu.ad_waiting_area.SetActive(false);
-		var gauge = menu.gold_gauge = GoldGaugeUi(t, 0, 140);
+		var gauge = menu.gold_gauge = GoldGaugeUi(t, 0, 95);
 
 		var share = Button<Button>("share_button", t, "SHARE", 60, 20, 0, 70).gameObject.AddComponent<ShareButton>();
 		share.android_share_button_up = Art<Sprite>("android_share_button_up");
@@ -105,7 +105,7 @@ public static partial class Scenes {
 		var browser = DialogFab<YoyoBrowser>("depot", "dialog_bg", 170, 220);
 		var dialog = browser.GetComponent<Dialog>();
 		var bg = dialog.content;
-		ExitButton(dialog, 75, 100);
+		ExitButton(dialog, 75, 80);
 		browser.container = Ui<HorizontalLayoutGroup>("container", bg, 72, 120, 0, 20).GetComponent<RectTransform>();
 		browser.container.pivot = new Vector2(0, 0.5f);
 		browser.container.GetComponent<HorizontalLayoutGroup>().childAlignment = TextAnchor.MiddleLeft;

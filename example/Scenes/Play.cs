@@ -111,7 +111,7 @@ public static partial class Scenes {
 		screen.tricks_display.trick_detected_sound = Art<AudioClip>("trick_detected");
 		using (EngineHost.Assets()) screen.tricks_display.trick_text_prefab = TrickTextFab();
 
-		screen.pause_button = Button<Button>("pause_button", canvas, null, 20, 20, 74, 145);
+		screen.pause_button = Button<Button>("pause_button", canvas, null, 20, 20, 74, 95);
 		screen.pause_button.GetComponent<Image>().sprite = Art<Sprite>("pause");
 		var row = Ui<RectTransform>("change_direction", canvas, 40, 40, 0, -90);
 		screen.change_direction_button = Button<Button>("change_direction_button", row, null, 32, 32);
