@@ -20,8 +20,7 @@ public class AchievementTests {
 		Game.Do("press " + At(Body.yoyo_loop.transform), "wait 0.1", "release");
 		Assert.True(WaitFor(() => GameObject.Find("try_again_button"), 15));
 		Game.Do("wait 2", "click try_again_button", "wait 3");
-		string loop = At(Body.yoyo_loop.transform);
-		Game.Do("press " + loop, "drag " + loop.Split(' ')[0] + " " + (int.Parse(loop.Split(' ')[1]) + 20), "release");
+		Throw(20);
 		Assert.True(WaitFor(() => GameObject.Find("try_again_button"), 8));
 	}
 

@@ -21,8 +21,7 @@ public class OverlayTests {
 	}
 
 	static void Misfire () {
-		string loop = At(Body.yoyo_loop.transform);
-		Game.Do("press " + loop, "drag " + loop.Split(' ')[0] + " " + (int.Parse(loop.Split(' ')[1]) + 20), "release");
+		Throw(20);
 		Assert.True(WaitFor(() => GameObject.Find("main_heading"), 8));
 		Assert.Equal("Oops!", Heading);
 		Game.Do("wait 2");

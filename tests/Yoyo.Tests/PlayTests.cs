@@ -24,10 +24,11 @@ public class PlayTests {
 		return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
 	}
 
-	// Presses on the loop, pulls up to the top of the screen and lets go.
-	public static void Throw () {
-		string loop = At(Body.yoyo_loop.transform);
-		Game.Do("press " + loop, "drag " + loop.Split(' ')[0] + " 960", "release");
+	// Presses on the loop, pulls it up to the top of the screen (or by a few pixels) and lets go.
+	public static void Throw (int pull = 0) {
+		Vector2 loop = Camera.main.WorldToScreenPoint(Body.yoyo_loop.transform.position);
+		int x = Mathf.RoundToInt(loop.x), y = Mathf.RoundToInt(loop.y);
+		Game.Do("press " + x + " " + y, "drag " + x + " " + (pull > 0 ? y + pull : 960), "release");
 	}
 
 	public static bool WaitFor (Func<bool> cond, float seconds) {
@@ -80,8 +81,7 @@ public class PlayTests {
 	[Fact]
 	public void AWeakThrowMisfires () {
 		Open();
-		string loop = At(Body.yoyo_loop.transform);
-		Game.Do("press " + loop, "drag " + loop.Split(' ')[0] + " " + (int.Parse(loop.Split(' ')[1]) + 20), "release");
+		Throw(20);
 		Assert.Equal("Misfire", State(Body));
 		Assert.True(WaitFor(() => State(Body) == "Explode", 5));
 	}
