@@ -179,4 +179,45 @@ public static partial class Scenes {
 		}
 		return marker;
 	}
+	// The level panels World lays out from Resources (prefabs/panels/...): each child carries a
+	// WorldObjectStandIn on layer 8, where AddPrefab reads a child's pixels as layer units (x across
+	// the screen, y up the panel). What a panel holds follows its name: boost panels hold boosters and gem
+	// panels gems; single (or an unnumbered booster) is one, double two, triple and triangle three, x
+	// five, yoyo and wow a row of four and three; left, center and right place them on that part of
+	// the width; horizontal and the gem rows lay them side by side, diagonal along a slant, a stripe
+	// (or no shape) upright.
+	static void RegisterPanels () {
+		var names = ("boost/center_double_boosters_0 boost/center_single_booster_0 boost/center_triangle_boosters_0 boost/center_triangle_boosters_1 " +
+			"boost/center_triple_boosters_0 boost/horizontal_double_boosters_0 boost/left_double_boosters_0 boost/left_double_boosters_1 " +
+			"boost/left_single_booster_0 boost/left_triangle_boosters_0 boost/left_triangle_boosters_1 boost/left_triple_boosters_0 " +
+			"boost/right_diagonal_boosters_0 boost/right_double_boosters_0 boost/right_single_booster_0 boost/right_single_booster_1 " +
+			"boost/right_triangle_boosters_0 boost/right_triple_boosters_0 boost/right_triple_diagonal_boosters_0 gems/center_double_gem_stripe_0 " +
+			"gems/center_triple_gem_stripe_0 gems/center_triple_gem_stripe_1 gems/center_x_gems_0 gems/center_yoyo_gems_0 gems/left_double_gem_stripe_0 " +
+			"gems/left_single_gem_stripe_0 gems/left_wow_gems_0 gems/right_double_gem_stripe_0 gems/right_single_gem_stripe_0 intro_booster_panel").Split(' ');
+		foreach (var name in names) Resources.Register("prefabs/panels/" + name, Panel(name.Substring(name.IndexOf('/') + 1)));
+	}
+
+	static GameObject Panel (string name) {
+		var words = name.Split('_');
+		bool Has (string w) => words.Contains(w);
+		bool boost = name.Contains("booster");
+		int n = Has("single") ? 1 : Has("double") ? 2 : Has("triple") || Has("triangle") || Has("wow") ? 3 : Has("yoyo") ? 4 : Has("x") ? 5 : Has("boosters") ? 2 : 1;
+		float cx = Has("left") ? -50 : Has("right") ? 50 : 0;
+		var shape = Has("triangle") ? new[] { -25, 0, 0, 25, 25, 0 } : Has("x") ? new[] { -25, 0, 25, 0, 0, 25, -25, 50, 25, 50 } : null;
+		var panel = new GameObject(name);
+		for (int i = 0; i < n; i++) {
+			float side = (i - (n - 1) / 2f) * 25;
+			var at = shape != null ? new Vector2(cx + shape[2 * i], shape[2 * i + 1])
+				: Has("horizontal") || Has("wow") || Has("yoyo") ? new Vector2(cx + side, 0)
+				: Has("diagonal") ? new Vector2(cx + side, 25 * i)
+				: new Vector2(cx, (boost ? 50 : 30) * i);
+			var standin = Go(boost ? "booster" : "gem", panel.transform).AddComponent<WorldObjectStandIn>();
+			standin.transform.localPosition = at;
+			standin.prefab = boost ? "prefabs/booster" : "prefabs/collectible_point";
+			standin.layer = 8;
+			standin.group = "Default";
+			standin.height = boost ? 0.4f : 0.24f;
+		}
+		return panel;
+	}
 }

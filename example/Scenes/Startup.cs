@@ -18,6 +18,7 @@ public static partial class Scenes {
 			Resources.Register("prefabs/base/profile", new GameObject("profile", typeof(Profile)));
 			social_dialog_fab = SocialDialogFab();
 			shutter_fab = ShutterFab();
+			RegisterPanels();
 		}
 		UnityEngine.SceneManagement.SceneManager.Register("main_menu", BuildMainMenu);
 		UnityEngine.SceneManagement.SceneManager.Register("play", BuildPlay);

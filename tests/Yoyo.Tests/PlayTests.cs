@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -41,10 +40,6 @@ public class PlayTests {
 		Body.transform.localPosition = new Vector3(0, y, Body.transform.localPosition.z);
 		Body.velocity = new Vector2(0, vy);
 		TheWorld.ResetSpawnAlgo();
-	}
-
-	static void Add (WorldObject wo) {
-		typeof(World).GetMethod("AddObject", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(TheWorld, new object[] { wo });
 	}
 
 	[Fact]
@@ -109,19 +104,20 @@ public class PlayTests {
 		Assert.Same(cp, TheWorld.FindHighestActiveCheckpoint());
 	}
 
+	// The gem and the booster are the first ones in the middle of the screen that World laid out
+	// from its panels.
 	[Fact]
 	public void AGemIsCollectedAndABoosterPushesTheYoyoUp () {
 		Open();
 		Throw();
-		float y = Body.transform.localPosition.y + 1.5f;
-		var gem = WorldObjectFactory.MakePoint(Body.transform.localPosition.x, World.LayerToLayerTransform(0, 2, y), 2);
-		Add(gem);
-		Assert.True(WaitFor(() => !gem.is_alive, 1));
+		var gem = TheWorld.layer_objects[8].First(w => w.prefab_path == "collectible_point" && w.position.x == 0);
+		Place(World.LayerToLayerTransform(8, 0, gem.position.y) - 2, 12);
+		Assert.True(WaitFor(() => !gem.is_alive, 2));
 		Assert.True(Points > 0);
 
-		y = Body.transform.localPosition.y + 1.5f;
-		Add(WorldObjectFactory.MakeBooster(Body.transform.localPosition.x, World.LayerToLayerTransform(0, 2, y), 2));
-		Assert.True(WaitFor(() => Body.turbo.y > 0, 1));
+		var booster = TheWorld.layer_objects[8].First(w => w.prefab_path == "booster" && w.position.x == 0 && w.position.y > gem.position.y);
+		Place(World.LayerToLayerTransform(8, 0, booster.position.y) - 2, 12);
+		Assert.True(WaitFor(() => Body.turbo.y > 0, 2));
 	}
 
 	[Fact]

@@ -72,15 +72,12 @@ public class TutorialTests {
 		}
 		Assert.True(WaitFor(() => Finished(TutorialStep.Steering), 10));
 		Assert.Equal((int)TutorialStep.Steering, SavedStep);
-		// Gems come from the level's panels, which are blank here: three are laid in the yoyo's way.
+		// The gem lesson: the yoyo flies into the middle gems that World laid out from its panels.
 		Recatch();
-		for (int i = 0; i < 3; i++) {
-			Assert.True(WaitFor(() => State(Body) == "Fly" && Body.velocity.y > 0 && Body.velocity.y < 10, 5));
-			float y = Body.transform.localPosition.y + 0.3f;
-			typeof(World).GetMethod("AddObject", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.Invoke(TheWorld, new object[] { WorldObjectFactory.MakePoint(Body.transform.localPosition.x, World.LayerToLayerTransform(0, 2, y), 2) });
-			int collected = i + 1;
-			Assert.True(WaitFor(() => Body.GetComponent<Blackboard>().Get("num_gems_collected", 0) == collected, 2));
+		foreach (var gem in TheWorld.layer_objects[8].Where(w => w.prefab_path == "collectible_point" && w.position.x == 0).Take(3)) {
+			Assert.True(WaitFor(() => State(Body) == "Fly" && Body.velocity.y > 0, 5));
+			Place(World.LayerToLayerTransform(8, 0, gem.position.y) - 2, 12);
+			Assert.True(WaitFor(() => !gem.is_alive, 2));
 		}
 		Assert.True(WaitFor(() => SavedStep == (int)TutorialStep.Gems, 10));
 		Assert.True(Finished(TutorialStep.Gems));
