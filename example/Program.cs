@@ -59,6 +59,8 @@ public static class Program {
 			case "press": Touch(new Vector2(F(1), F(2)), TouchPhase.Began); return true;
 			case "drag": Touch(new Vector2(F(1), F(2)), TouchPhase.Moved); return true;
 			case "release": Touch(touch, TouchPhase.Ended); return true;
+			case "leave": EngineHost.ApplicationPause(true); return true;
+			case "return": EngineHost.ApplicationPause(false); return true;
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
 				Run(1);

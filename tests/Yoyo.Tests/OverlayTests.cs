@@ -146,6 +146,24 @@ public class OverlayTests {
 		Assert.Equal("01 00", GameObject.Find("ad_timer_text").GetComponent<Text>().text);
 	}
 
+	// Leaving the app and coming back: the gold-buff ad is offered, not over the settings and at
+	// most once a minute; the skipped ad starts no buff and gives the overlay back.
+	[Fact]
+	public void ComingBackToTheAppOffersTheGoldBuffAdAtMostOnceAMinute () {
+		Open();
+		Pause();
+		Game.Do("click settings_button", "wait 0.5", "leave", "return", "wait 0.5");
+		Assert.False(GameObject.Find("ad_gold_buff_dialog(Clone)"));
+		Game.Do("click exit_button", "wait 0.5", "leave", "return", "wait 0.5", "click no_button", "wait 0.5");
+		Assert.Contains(Analytics.events, e => e.name == "gold_buff_response" && (string)e.parameters["is_affirmative"] == "no");
+		Game.Do("leave", "return", "wait 0.5");
+		Assert.False(GameObject.Find("ad_gold_buff_dialog(Clone)"));
+		Game.Do("wait 61", "leave", "return", "wait 0.5", "click yes_button", "wait 0.5");
+		Assert.False(GameObject.Find("ad_buff_indicator(Clone)"));
+		Game.Do("click play_button", "wait 0.5");
+		Assert.False(GameObject.Find("main_heading"));
+	}
+
 	[Fact]
 	public void ShareAndTheSocialEntryRunOnTheStandIns () {
 		Open();
