@@ -179,13 +179,14 @@ public static partial class Scenes {
 		}
 		return marker;
 	}
+
 	// The level panels World lays out from Resources (prefabs/panels/...): each child carries a
 	// WorldObjectStandIn on layer 8, where AddPrefab reads a child's pixels as layer units (x across
-	// the screen, y up the panel). What a panel holds follows its name: boost panels hold boosters and gem
-	// panels gems; single (or an unnumbered booster) is one, double two, triple and triangle three, x
-	// five, yoyo and wow a row of four and three; left, center and right place them on that part of
-	// the width; horizontal and the gem rows lay them side by side, diagonal along a slant, a stripe
-	// (or no shape) upright.
+	// the screen, y up the panel). What a panel holds follows its name: boost panels hold boosters
+	// and gem panels gems; single (or an unnumbered booster) is one, double two, triple and
+	// triangle three, x five, yoyo and wow a row of four and three; left, center and right place
+	// them on that part of the width; horizontal and the gem rows lay them side by side, diagonal
+	// along a slant, a stripe (or no shape) upright.
 	static void RegisterPanels () {
 		var names = ("boost/center_double_boosters_0 boost/center_single_booster_0 boost/center_triangle_boosters_0 boost/center_triangle_boosters_1 " +
 			"boost/center_triple_boosters_0 boost/horizontal_double_boosters_0 boost/left_double_boosters_0 boost/left_double_boosters_1 " +

@@ -42,6 +42,13 @@ public class PlayTests {
 		TheWorld.ResetSpawnAlgo();
 	}
 
+	// The panel objects (layer 8) that World laid out in the middle of the screen, bottom first.
+	public static System.Collections.Generic.IEnumerable<WorldObject> Middle (string prefab) =>
+		TheWorld.layer_objects[8].Where(w => w.prefab_path == prefab && w.position.x == 0);
+
+	// Puts the yoyo a little below a world object, rising slowly enough to meet it.
+	public static void Below (WorldObject wo) => Place(World.LayerToLayerTransform(wo.layer, 0, wo.position.y) - 2, 12);
+
 	[Fact]
 	public void ThePlaySceneOpensWithTheWorldTheYoyoAndTheCountdown () {
 		Open();
@@ -110,13 +117,13 @@ public class PlayTests {
 	public void AGemIsCollectedAndABoosterPushesTheYoyoUp () {
 		Open();
 		Throw();
-		var gem = TheWorld.layer_objects[8].First(w => w.prefab_path == "collectible_point" && w.position.x == 0);
-		Place(World.LayerToLayerTransform(8, 0, gem.position.y) - 2, 12);
+		var gem = Middle("collectible_point").First();
+		Below(gem);
 		Assert.True(WaitFor(() => !gem.is_alive, 2));
 		Assert.True(Points > 0);
 
-		var booster = TheWorld.layer_objects[8].First(w => w.prefab_path == "booster" && w.position.x == 0 && w.position.y > gem.position.y);
-		Place(World.LayerToLayerTransform(8, 0, booster.position.y) - 2, 12);
+		var booster = Middle("booster").First(w => w.position.y > gem.position.y);
+		Below(booster);
 		Assert.True(WaitFor(() => Body.turbo.y > 0, 2));
 	}
 

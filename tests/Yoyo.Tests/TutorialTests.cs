@@ -74,9 +74,9 @@ public class TutorialTests {
 		Assert.Equal((int)TutorialStep.Steering, SavedStep);
 		// The gem lesson: the yoyo flies into the middle gems that World laid out from its panels.
 		Recatch();
-		foreach (var gem in TheWorld.layer_objects[8].Where(w => w.prefab_path == "collectible_point" && w.position.x == 0).Take(3)) {
+		foreach (var gem in Middle("collectible_point").Take(3)) {
 			Assert.True(WaitFor(() => State(Body) == "Fly" && Body.velocity.y > 0, 5));
-			Place(World.LayerToLayerTransform(8, 0, gem.position.y) - 2, 12);
+			Below(gem);
 			Assert.True(WaitFor(() => !gem.is_alive, 2));
 		}
 		Assert.True(WaitFor(() => SavedStep == (int)TutorialStep.Gems, 10));
