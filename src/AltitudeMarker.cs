@@ -70,9 +70,9 @@ public class AltitudeMarker : MonoBehaviour
 	{
 		if (altitude > best_altitude) {
 
-			// A marker that is still visible (scale not yet zeroed) is beaten before the switch,
-			// so two markers never stay up together.
-			if (this.active_marker_go.transform.localScale.y != 0) {
+			// A marker that is still visible (shown and scale not yet zeroed) is beaten before the
+			// switch, so two markers never stay up together.
+			if (this.active_marker_go.activeSelf && this.active_marker_go.transform.localScale.y != 0) {
 				this.BeatActiveMarker ();
 			}
 

@@ -104,6 +104,16 @@ public class Aura : MonoBehaviour
 		OnDestroyOrDespawn();
 	}
 
+	/// <summary>
+	/// A reused aura listens again. Removing first keeps the first spawn, which Awake already
+	/// subscribed, from listening twice.
+	/// </summary>
+	void OnSpawn ()
+	{
+		Util.OnChangeTimeScale -= OnChangeTimeScaleListener;
+		Util.OnChangeTimeScale += OnChangeTimeScaleListener;
+	}
+
 	void OnChangeTimeScaleListener (float nv, float ov)
 	{
 		var animators = GetComponentsInChildren<Animator> ();

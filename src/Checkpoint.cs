@@ -26,6 +26,10 @@ public class Checkpoint : MonoBehaviour {
     bounce_seq.SetLoops(-1);
   }
 
+  void OnDestroy() {
+    bounce_seq.Kill();
+  }
+
   public void Init(PlayScreen play_screen) {
     wo = GetComponent<WorldObjectRef>().wo;
     countdown = play_screen.countdown;

@@ -42,7 +42,8 @@ public class SpriteTrail : MonoBehaviour {
 			// 10, 0.5 s.
 			sprite_trail_element_go.GetComponent<FadeAndDespawnSprite>().fade_length = 5 * period;
 			// Rising order draws newer copies over older ones.
-			next_sorting_order = (next_sorting_order + 1) % int.MaxValue;
+			// The renderer's sorting order is 16-bit, so the count wraps before it overflows.
+			next_sorting_order = (next_sorting_order + 1) % short.MaxValue;
 		}
 	}
 

@@ -38,6 +38,10 @@ public class VerletSystem : MonoBehaviour {
         Util.OnChangeTimeScale += this.OnChangeTimeScale;
     }
 
+    void OnDestroy() {
+        Util.OnChangeTimeScale -= this.OnChangeTimeScale;
+    }
+
     void Update() {
         if (Input.GetKeyDown("i")) {
             EnableIntegration(!is_integration_enabled);
@@ -46,13 +50,13 @@ public class VerletSystem : MonoBehaviour {
 
     void FixedUpdate() {
         Vector3 pos = transform.position;
-        // Moving the object carries the whole rope along. old_pos is set to pos so the jump is not
-        // read as velocity on the next integration step.
+        // Moving the object carries the whole rope along. old_pos moves with pos so the jump is not
+        // read as velocity on the next integration step, and the rope keeps its own motion.
         if (pos != old_pos) {
             Vector3 delta_pos = pos - old_pos;
             foreach (VerletParticle p in particles) {
                 p.pos += (Vector2)delta_pos;
-                p.old_pos = p.pos;
+                p.old_pos += (Vector2)delta_pos;
             }
             // Pins and bounds shift too. Otherwise the pin pass would pull pinned particles back
             // to where they were before the move.

@@ -138,8 +138,8 @@ public class VoidPortal : UnityEngine.MonoBehaviour {
             }
         }
 
-        // String impulse grows linearly from 0 at 14 units to .06 at the portal.
-        if (dist_y < 14f) {
+        // String impulse grows linearly from 0 at 14 units to .06 at the portal, and stops past it.
+        if (dist_y >= 0f && dist_y < 14f) {
             yoyo.yoyo_string.ApplyLoopImpulse(new UnityEngine.Vector2(0, .06f) * (1f - dist_y / 14f));
         }
     }

@@ -661,10 +661,9 @@ public class World : MonoBehaviour {
     var candidates = FindCellsInRadius(pos, r);
     for(int i = 0; i < candidates.Count; ++i) {
       for(var j = (int)candidates[i][0]; j <= candidates[i][1]; ++j) {
-        // An index past the built cells ends this layer's range. The first empty cell ends it too,
-        // so objects in any later non-empty cell of the range are not checked.
+        // An index past the built cells ends this layer's range. An empty cell is skipped.
         if(cells.Count <= i || cells[i].Count <= j) break;
-        if(cells[i][j].Count <= 0) break;
+        if(cells[i][j].Count <= 0) continue;
 
         for(int k = 0; k < cells[i][j].Count; ++k) {
           var wo = cells[i][j][k];
@@ -1131,7 +1130,7 @@ public class World : MonoBehaviour {
         AddObject(WorldObjectFactory.MakeSimple(prefab_o.position.x / scalar, target_y, standin.layer, standin.sprite_name, -standin.layer, standin.group));
       }
       else if(standin.prefab == "prefabs/asteroid") {
-        AddObject(WorldObjectFactory.MakeAsteroid(prefab_o.position.x, prefab_o.position.y, standin.layer));
+        AddObject(WorldObjectFactory.MakeAsteroid(prefab_o.position.x / scalar, target_y, standin.layer));
       }
       else if (standin.prefab == "prefabs/booster") {
         AddObject(WorldObjectFactory.MakeBooster(prefab_o.position.x / scalar, target_y, standin.layer));

@@ -370,7 +370,7 @@ public class YoyoBody : MonoBehaviour {
 
   // returns a range 
   public float GetProjectedLaunchQuality() {
-    var relative_pos = transform.position - new Vector3(0f, yoyo_loop.transform.position.y, 0);
+    var relative_pos = transform.position - new Vector3(yoyo_loop.transform.position.x, yoyo_loop.transform.position.y, 0);
     var angle = Util.AngleSigned(new Vector3(1, 0, 0), relative_pos, Vector3.forward);
 
     var threshold_cutoff_fudge = 0f;

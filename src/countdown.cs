@@ -51,9 +51,7 @@ public class Countdown : MonoBehaviour
 	{
 		current_time = time;
 		EmitEvents();
-		// SetTime always ends with last_time equal to the raw time, not the rounded one, so the
-		// next Update may tick even without a visible change.
-		last_time = current_time;
+		last_time = current_rounded_time;
 	}
 
 	public float GetTime()

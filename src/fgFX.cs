@@ -32,6 +32,8 @@ public class fgFX : MonoBehaviour {
 
 		if (this.is_faded && Mathf.Abs(yoyo.velocity.y + yoyo.turbo.y) >= this.minimum_vel)  { // If fade is true and speed is correct
 			this.GetComponent<SpriteRenderer>().enabled = true;
+			// A fade-out still running would hide the renderer when it ends.
+			this.GetComponent<SpriteRenderer>().DOKill();
 			this.GetComponent<SpriteRenderer>().DOFade(0.25f, this.fade_in_dur);
 			this.is_faded = false;
 		} else if (!this.is_faded && Mathf.Abs (yoyo.velocity.y + yoyo.turbo.y) < this.minimum_vel)  { // If fade is false and speed is incorrect
@@ -67,6 +69,7 @@ public class fgFX : MonoBehaviour {
 
 	public void FadeInAndEnable() {
 		this.GetComponent<SpriteRenderer>().enabled = true;
+		this.GetComponent<SpriteRenderer>().DOKill();
 		// This fades to 0.75 alpha, brighter than the 0.25 used by the speed fade-in.
 		this.GetComponent<SpriteRenderer>().DOFade(0.75f, this.fade_in_dur);
 		this.is_faded = false;

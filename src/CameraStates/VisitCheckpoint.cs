@@ -49,8 +49,8 @@ namespace CameraStates {
             tween_time = Mathf.Min(3f, tween_time); // Max at 3 seconds transition time.
 
             // SetUpdate(true) runs the tween on unscaled time, so the glide still plays while the
-            // game is paused. Snapping rounds the tween to whole units.
-            boom_go.transform.DOMoveY(target_y, tween_time, true).SetUpdate(true).SetEase(Ease.InOutQuad);
+            // game is paused.
+            boom_go.transform.DOMoveY(target_y, tween_time, false).SetUpdate(true).SetEase(Ease.InOutQuad);
 		}
 	}
 }

@@ -56,9 +56,9 @@ namespace YoyoBodyStates {
 
             // Velocity.x - Slow X off movement in case of impact
             if(!Mathf.Approximately(yoyo.velocity.x, 0f)) {
-                // Horizontal speed decays toward zero by up to 8 / (time_scale × 1.25) per second,
-                // without crossing zero.
-                float dx = Mathf.Min(Mathf.Abs(yoyo.velocity.x), 8f * Time.fixedDeltaTime / (Util.time_scale * 1.25f));
+                // Horizontal speed decays toward zero by up to 8 / 1.25 per scaled second, without
+                // crossing zero.
+                float dx = Mathf.Min(Mathf.Abs(yoyo.velocity.x), 8f * Time.fixedDeltaTime * Util.time_scale / 1.25f);
                 yoyo.velocity = new Vector2(yoyo.velocity.x - Mathf.Sign(yoyo.velocity.x) * dx, yoyo.velocity.y);
             }
 

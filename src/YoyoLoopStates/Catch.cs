@@ -157,7 +157,7 @@ namespace YoyoLoopStates {
         yoyo.GetComponent<StateMachine>().SetState<YoyoBodyStates.Misfire>();
 				GetComponentInParent<StateMachine>().SetState<Drop>();
       } else {
-				Vector3 relativePos = yoyo.transform.position - new Vector3(0, loop.transform.position.y, 0);
+				Vector3 relativePos = yoyo.transform.position - new Vector3(loop.transform.position.x, loop.transform.position.y, 0);
 
 				// Example: yoyo directly right of the loop gives angle_1 0 and angle_2 90, so with
 				// rot dir 1 the launch (v,0) turns to (0,v), straight up.

@@ -80,6 +80,23 @@ public class PlayTests {
 		Assert.Equal("Oops!", GameObject.Find("main_heading").GetComponent<UnityEngine.UI.Text>().text);
 	}
 
+	// A yoyo that comes down off the middle is caught there: the launch angle is read around the loop.
+	[Fact]
+	public void ACatchAwayFromTheMiddleRelaunchesAroundTheLoop () {
+		Open();
+		Throw();
+		Assert.True(WaitFor(() => GameObject.Find("diminishing_circle(Clone)"), 5));
+		Body.transform.localPosition = new Vector3(-1.2f, Body.transform.localPosition.y, Body.transform.localPosition.z);
+		Game.Do("wait 0.5");
+		Game.Do("press " + At(Body.yoyo_loop.transform), "wait 0.1");
+		Assert.Equal("Relaunch", State(Body));
+		Func<Vector3> d = () => Body.transform.position - Body.yoyo_loop.transform.position;
+		Assert.True(WaitFor(() => d().x * Body.last_launch_rot_dir > 0 && Mathf.Abs(d().y) < Mathf.Abs(d().x) * 0.2f, 3));
+		Game.Do("release");
+		Assert.Equal("Fly", State(Body));
+		Assert.True(Body.velocity.y > 0);
+	}
+
 	[Fact]
 	public void AWeakThrowMisfires () {
 		Open();
@@ -96,6 +113,36 @@ public class PlayTests {
 		Assert.True(WaitFor(() => State(Body) == "Explode", 4));
 		Assert.Equal("0:00", Clock);
 		Assert.Equal(ExplosionType.NORMAL_EXPLOSION, Body.GetComponent<Blackboard>().Get("requested_explosion_type", ExplosionType.NONE_SPECIFIED));
+	}
+
+	// The countdown ticks when its shown (rounded) value changes, and only then.
+	[Fact]
+	public void ACountdownSetToAFractionTicksOnlyWhenItsShownValueChanges () {
+		Open();
+		Game.Do("press " + At(Body.yoyo_loop.transform));
+		var countdown = UnityEngine.Object.FindObjectOfType<Countdown>();
+		int ticks = 0;
+		countdown.OnTick += (nv, ov) => ticks++;
+		countdown.SetTime(2.4f);
+		Program.Run(4);
+		Assert.Equal(1, ticks);
+		Assert.Equal("0:02", Clock);
+	}
+
+	// The speed overlay comes back when the yoyo speeds up again while it is still fading out.
+	[Fact]
+	public void TheSpeedOverlayShowsAgainWhenTheYoyoSpeedsUpDuringItsFadeOut () {
+		Open();
+		Throw();
+		var overlay = Body.fg_fx_go.GetComponent<SpriteRenderer>();
+		Place(20, 30);
+		Program.Run(2);
+		Assert.True(overlay.enabled);
+		Body.velocity = new Vector2(0, 5);
+		Program.Run(2);
+		Body.velocity = new Vector2(0, 40);
+		Game.Do("wait 0.6");
+		Assert.True(overlay.enabled);
 	}
 
 	[Fact]
@@ -138,6 +185,18 @@ public class PlayTests {
 		Assert.True(Body.velocity.y > 20);
 	}
 
+	// The search runs over each layer's cells in the radius, past any empty one.
+	[Fact]
+	public void ARadiusSearchFindsAnObjectPastAnEmptyCell () {
+		Open();
+		var cell = new System.Collections.Generic.HashSet<(int, int)>(TheWorld.layer_objects.SelectMany(l => l).Select(w => (w.layer, TheWorld.HeightToCellIndex(w.position.y))));
+		var wo = TheWorld.layer_objects.SelectMany(l => l).First(w => { int c = TheWorld.HeightToCellIndex(w.position.y); return c > 0 && !cell.Contains((w.layer, c - 1)); });
+		int below = TheWorld.HeightToCellIndex(wo.position.y) - 1;
+		Vector2 pos = World.LayerToLayerTransform(wo.layer, 0, wo.position);
+		float r = pos.y - World.LayerToLayerTransform(wo.layer, 0, below * 50f + 25f);
+		Assert.Contains(wo, TheWorld.FindWorldObjectsInRadius(pos, r));
+	}
+
 	[Fact]
 	public void LayersConvertHeightsByTheirParallax () {
 		Assert.Equal(10f, World.LayerToLayerTransform(0, 0, 10f));
@@ -160,5 +219,22 @@ public class PlayTests {
 		verlet.gravity = new Vector2(0, -400);
 		Program.Run(40);
 		Assert.True(Vector2.Distance(head.pos, tail.pos) <= 2 * 1.25f + 0.01f);
+	}
+
+	// Moving the object carries the string along and keeps the string's own motion.
+	[Fact]
+	public void TheStringKeepsItsMotionWhenItsObjectMoves () {
+		Game.Start(Game.Veteran());
+		var verlet = new GameObject("verlet").AddComponent<VerletSystem>();
+		Vector2 ends = verlet.InitializeString(2, 4);
+		VerletParticle head = verlet.GetParticle((int)ends.x);
+		verlet.gravity = Vector2.zero;
+		verlet.EnableIntegration();
+		Program.Run(1);
+		for (int i = (int)ends.x; i <= (int)ends.y; i++) verlet.GetParticle(i).old_pos -= new Vector2(0.01f, 0);
+		float x = head.pos.x;
+		verlet.transform.position += new Vector3(1, 0, 0);
+		Program.Run(1);
+		Assert.True(head.pos.x > x + 1.005f);
 	}
 }

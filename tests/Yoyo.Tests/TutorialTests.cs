@@ -64,6 +64,10 @@ public class TutorialTests {
 		DepotAndGoldStore();
 		ThrowAndCatch();
 		Assert.True(Finished(TutorialStep.ThrowAndCatch));
+		// The tour's camera glides to the next checkpoint's own height, not to a whole unit.
+		Assert.True(WaitFor(() => Says("You must"), 20));
+		float boom_y = Object.FindObjectOfType<CameraStates.VisitCheckpoint>().transform.parent.position.y;
+		Assert.NotEqual(Mathf.Round(boom_y), boom_y);
 		Assert.True(WaitFor(() => Finished(TutorialStep.Checkpoints), 40));
 		for (int side = 0; side < 2; side++) {
 			Assert.True(WaitFor(() => State(Body) == "Fly" && Body.velocity.y > 0 && GameObject.Find("steer_instruction(Clone)").GetComponent<CanvasGroup>().alpha == 1, 20));
