@@ -67,11 +67,15 @@ public class BGMusic : MonoBehaviour
 
         s.outputAudioMixerGroup = groups[0];
 
-        active_source.DOKill();
+        // On the first call no source is active yet, so there is nothing to fade out.
+        if (active_source != null)
+        {
+            active_source.DOKill();
 
-        // Captured so Stop hits the faded-out source, not the new active one.
-        AudioSource active_source_closure = active_source;
-        active_source.DOFade(0f, fade_time).SetUpdate(true).OnComplete(delegate () { active_source_closure.Stop(); });
+            // Captured so Stop hits the faded-out source, not the new active one.
+            AudioSource active_source_closure = active_source;
+            active_source.DOFade(0f, fade_time).SetUpdate(true).OnComplete(delegate () { active_source_closure.Stop(); });
+        }
 
         active_source = s;
     }

@@ -115,6 +115,8 @@ public class DissolveUpText : MonoBehaviour
 					char_states[i].vel = Random.Range( 90f, 120f );
 				}
 
+				// The new states' delays count from now.
+				loop_count = 0;
 				has_text_changed = false;
 			}
 

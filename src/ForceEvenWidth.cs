@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 public class ForceEvenWidth : MonoBehaviour {
   public void Sync() {
-    float pw = GetComponent<Text>().preferredWidth;
+    // Rounded up first, so a fractional width also ends even.
+    float pw = Mathf.Ceil(GetComponent<Text>().preferredWidth);
     if (pw % 2 != 0) {
       GetComponent<LayoutElement>().preferredWidth = pw + 1;
     }

@@ -17,11 +17,12 @@ public class FunctionScheduler : MonoBehaviour {
 
   void Update() {
     float now = Time.realtimeSinceStartup;
-    for(int i = delayed_functions.Count - 1; i >= 0; i--) {
+    // Removed before it runs, and the loop ends if the function shrank the list (CancelAll).
+    for(int i = delayed_functions.Count - 1; i >= 0 && i < delayed_functions.Count; i--) {
       var func = delayed_functions[i];
       if(func.time_due < now) {
-        func.fun();
         delayed_functions.RemoveAt(i);
+        func.fun();
       }
     }
   }

@@ -28,6 +28,9 @@ class OnTouch : MonoBehaviour {
 			    thisHitObject.SendMessage("OnPointerUp");
 				lastHitObject = null;
 			}
+		} else if (Input.GetTouch(i).phase == TouchPhase.Ended) {
+			// A touch that ends off every collider ends its press too.
+			lastHitObject = null;
 		}
 	  }
 	}

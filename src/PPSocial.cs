@@ -113,23 +113,24 @@ public class PPSocial : MonoBehaviour
 
 	public void Share(string subject, string text, string imagePath, Vector2 anchor, System.Action on_complete)
 	{
-		AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
-		AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
+		// The Java proxies are disposed when Share returns, releasing their JNI references.
+		using AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+		using AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
 		
 		intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
 		
-		AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-		AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + imagePath);
+		using AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+		using AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + imagePath);
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
 		
 		intentObject.Call<AndroidJavaObject>("setType", "image/png");
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), subject);
 		intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), text);
 		
-		AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+		using AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		using AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
 		
-		AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, "SHARE");
+		using AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, "SHARE");
 		// Completion is not reported here. It comes later through
 		// RootController.on_share_completed.
 		currentActivity.Call("startActivityForResult", chooser, 1337);

@@ -188,6 +188,7 @@ public class PlayScreen : MonoBehaviour
 	{
 		Util.OnChangeTimeScale -= OnChangeTimeScaleListener;
 		root_go.GetComponent<KeyEvents>().RemoveListener(KeyCode.Escape, OnWantToPauseListener, 0f);
+		climax_screenshot_rt.Release();
 	}
 
 	public void LaunchRetryOverlay()

@@ -324,7 +324,7 @@ public class PlayScreenOverlayMenu : MonoBehaviour {
 
       if (Util.GetYoyoBody().world.world_id == WorldID.VOID && !profile.HasBeenAskedToReview()) {
         Util.GetRoot().GetComponent<FunctionScheduler>().CallDelayed(() => {
-          if (this.gameObject == null) {
+          if (this == null) {
             return;
           }
 
@@ -347,7 +347,7 @@ public class PlayScreenOverlayMenu : MonoBehaviour {
     Util.SetPause(false);
 
     Util.GetRoot().GetComponent<FunctionScheduler>().CallDelayed(() => {
-      if (this.gameObject == null) {
+      if (this == null) {
         return;
       }
       Destroy(this.gameObject);
@@ -476,7 +476,7 @@ public class PlayScreenOverlayMenu : MonoBehaviour {
               Util.GetProfile().data.last_ad_gold_buff_time = Util.ToUnixEpoch(DateTime.Now);
               Util.GetProfile().Save();
             }
-            if (this.gameObject == null || blocker == null) {
+            if (this == null || blocker == null) {
               return;
             }
             ad_buff_indicator_go = Instantiate(ad_buff_indicator_fab);
@@ -484,7 +484,7 @@ public class PlayScreenOverlayMenu : MonoBehaviour {
             is_ad_buff_watch_outstanding = false;
             blocker.SetBlocking(false);
           }, () => {
-            if (this.gameObject == null || blocker == null) {
+            if (this == null || blocker == null) {
               return;
             }
             is_ad_buff_watch_outstanding = false;

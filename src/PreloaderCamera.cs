@@ -11,6 +11,9 @@ public class PreloaderCamera : MonoBehaviour {
     _rt.Create();
     activeCamera.targetTexture = _rt;
   }
+  void OnDestroy() {
+    _rt.Release();
+  }
   public void PreloadGO(GameObject obj) {
     Vector3 pos = obj.transform.position;
     // The camera sits half a unit above the object and looks at it, so the object is in view when

@@ -29,7 +29,7 @@ public class WavyText : MonoBehaviour {
         // Stops the running wave by its string name so that Reset never leaves two coroutines
         // editing the same mesh.
         StopCoroutine("DoWave");
-        StartCoroutine(DoWave());
+        StartCoroutine("DoWave");
     }
 
     void OnEnable() {
