@@ -41,42 +41,42 @@ public static class Program {
 		}
 	}
 
-	static bool Command (string[] a) {
-		try { return Execute(a); }
+	static bool Command (string[] words) {
+		try { return Execute(words); }
 		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) {
-			Console.WriteLine("[host] bad command: " + string.Join(" ", a));
+			Console.WriteLine("[host] bad command: " + string.Join(" ", words));
 			return true;
 		}
 	}
 
-	static bool Execute (string[] a) {
-		float F (int i) => float.Parse(a[i], CultureInfo.InvariantCulture);
-		switch (a.Length > 0 ? a[0] : "") {
+	static bool Execute (string[] words) {
+		float Number (int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
+		switch (words.Length > 0 ? words[0] : "") {
 			case "": return true;
 			case "quit": return false;
-			case "wait": Run(Mathf.RoundToInt(F(1) / EngineHost.frameDelta)); return true;
+			case "wait": Run(Mathf.RoundToInt(Number(1) / EngineHost.frameDelta)); return true;
 			case "tree": foreach (var go in EngineHost.SceneObjects.Where(g => !g.transform.parent && g.activeSelf)) Print(go.transform, 0); return true;
-			case "press": Touch(new Vector2(F(1), F(2)), TouchPhase.Began); return true;
-			case "drag": Touch(new Vector2(F(1), F(2)), TouchPhase.Moved); return true;
+			case "press": Touch(new Vector2(Number(1), Number(2)), TouchPhase.Began); return true;
+			case "drag": Touch(new Vector2(Number(1), Number(2)), TouchPhase.Moved); return true;
 			case "release": Touch(touch, TouchPhase.Ended); return true;
 			case "leave": EngineHost.ApplicationPause(true); return true;
 			case "return": EngineHost.ApplicationPause(false); return true;
 			case "key":
-				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 				Run(1);
 				return true;
 			case "click":
 			case "type":
-				var target = GameObject.Find(a[1]);
-				if (!target) Console.WriteLine("[host] no active object named " + a[1]);
-				else if (a[0] == "click") StandaloneInputModule.Click(target);
+				var target = GameObject.Find(words[1]);
+				if (!target) Console.WriteLine("[host] no active object named " + words[1]);
+				else if (words[0] == "click") StandaloneInputModule.Click(target);
 				else if (target.GetComponent<InputField>() is InputField field) {
-					field.text = a.Length > 2 ? a[2] : "";
+					field.text = words.Length > 2 ? words[2] : "";
 					field.onEndEdit.Invoke(field.text);
-				} else Console.WriteLine("[host] " + a[1] + " is not an input field");
+				} else Console.WriteLine("[host] " + words[1] + " is not an input field");
 				return true;
 		}
-		Console.WriteLine("[host] unknown command: " + string.Join(" ", a));
+		Console.WriteLine("[host] unknown command: " + string.Join(" ", words));
 		return true;
 	}
 
