@@ -176,7 +176,7 @@ public class OverlayTests {
 		Assert.True(WaitFor(() => GameObject.Find("share_button"), 20));
 		Game.Do("wait 1", "click share_button", "wait 1");
 		Assert.Contains(AndroidJavaObject.calls, c => c.Contains("startActivity"));
-		Assert.Contains(Analytics.events, e => e.Item1 == "share_screenshot");
+		Assert.Contains(Analytics.events, e => e.name == "share_screenshot");
 	}
 
 	[Fact]
@@ -192,7 +192,7 @@ public class OverlayTests {
 		Assert.True(Game.Saved.GetProperty("has_been_asked_to_review").GetBoolean());
 		Game.Do("wait 0.5", "click yes_button", "click yes_button", "wait 1");
 		Assert.False(GameObject.Find("review_dialog(Clone)"));
-		Assert.Equal(2, Analytics.events.Count(e => e.Item1 == "review_plea_response"));
+		Assert.Equal(2, Analytics.events.Count(e => e.name == "review_plea_response"));
 	}
 
 	[Fact]

@@ -9,7 +9,7 @@ public class PlayTests {
 	public static YoyoBody Body => Util.GetYoyoBody();
 	public static World TheWorld => Body.world;
 	public static string State (Component c) => State(c.gameObject);
-	public static string State (GameObject c) => c.GetComponent<StateMachine>().GetCurrentStateName();
+	public static string State (GameObject go) => go.GetComponent<StateMachine>().GetCurrentStateName();
 	public static int Points => UnityEngine.Object.FindObjectOfType<PointsStorage>().GetNumPoints();
 	public static string Clock => GameObject.Find("countdown").GetComponent<UnityEngine.UI.Text>().text;
 
@@ -90,8 +90,8 @@ public class PlayTests {
 		Game.Do("wait 0.5");
 		Game.Do("press " + At(Body.yoyo_loop.transform), "wait 0.1");
 		Assert.Equal("Relaunch", State(Body));
-		Func<Vector3> d = () => Body.transform.position - Body.yoyo_loop.transform.position;
-		Assert.True(WaitFor(() => d().x * Body.last_launch_rot_dir > 0 && Mathf.Abs(d().y) < Mathf.Abs(d().x) * 0.2f, 3));
+		Func<Vector3> from_loop = () => Body.transform.position - Body.yoyo_loop.transform.position;
+		Assert.True(WaitFor(() => from_loop().x * Body.last_launch_rot_dir > 0 && Mathf.Abs(from_loop().y) < Mathf.Abs(from_loop().x) * 0.2f, 3));
 		Game.Do("release");
 		Assert.Equal("Fly", State(Body));
 		Assert.True(Body.velocity.y > 0);
@@ -189,8 +189,8 @@ public class PlayTests {
 	[Fact]
 	public void ARadiusSearchFindsAnObjectPastAnEmptyCell () {
 		Open();
-		var cell = new System.Collections.Generic.HashSet<(int, int)>(TheWorld.layer_objects.SelectMany(l => l).Select(w => (w.layer, TheWorld.HeightToCellIndex(w.position.y))));
-		var wo = TheWorld.layer_objects.SelectMany(l => l).First(w => { int c = TheWorld.HeightToCellIndex(w.position.y); return c > 0 && !cell.Contains((w.layer, c - 1)); });
+		var occupied = new System.Collections.Generic.HashSet<(int, int)>(TheWorld.layer_objects.SelectMany(l => l).Select(w => (w.layer, TheWorld.HeightToCellIndex(w.position.y))));
+		var wo = TheWorld.layer_objects.SelectMany(l => l).First(w => { int c = TheWorld.HeightToCellIndex(w.position.y); return c > 0 && !occupied.Contains((w.layer, c - 1)); });
 		int below = TheWorld.HeightToCellIndex(wo.position.y) - 1;
 		Vector2 pos = World.LayerToLayerTransform(wo.layer, 0, wo.position);
 		float r = pos.y - World.LayerToLayerTransform(wo.layer, 0, below * 50f + 25f);
