@@ -27,7 +27,7 @@ public class PlayTests {
 	public static void Throw (int pull = 0) {
 		Vector2 loop = Camera.main.WorldToScreenPoint(Body.yoyo_loop.transform.position);
 		int x = Mathf.RoundToInt(loop.x), y = Mathf.RoundToInt(loop.y);
-		Game.Do("press " + x + " " + y, "drag " + x + " " + (pull > 0 ? y + pull : 960), "release");
+		Game.Do("press " + x + " " + y, "drag " + x + " " + (pull > 0 ? y + pull : Screen.height), "release");
 	}
 
 	public static bool WaitFor (Func<bool> cond, float seconds) {
