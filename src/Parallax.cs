@@ -12,7 +12,7 @@ public class Parallax : MonoBehaviour
 		OnObserverChangePosition(observer.position, observer.position);
 	}
 
-	private void OnObserverChangePosition(Vector3 ov, Vector3 nv)
+	private void OnObserverChangePosition(Vector3 old_position, Vector3 new_position)
 	{
 		if(!gameObject || !gameObject.activeSelf)
 		{
@@ -21,7 +21,7 @@ public class Parallax : MonoBehaviour
 		
 		// Only y moves. E.g. observer y 10, home 4, multiplier 0.5, layer y 2 gives 2 + 6 * 0.5 =
 		// 5.
-		float rel_observer_offset = nv.y - observer_home.y;
+		float rel_observer_offset = new_position.y - observer_home.y;
 		
 		transform.position = new Vector3(
 			transform.position.x, 
