@@ -9,7 +9,7 @@ public class TimeLimitedGoal {
 }
 
 public class GoalRunner : MonoBehaviour {
-  public delegate void OnGoalChangedFun(TimeLimitedGoal nv, TimeLimitedGoal ov);
+  public delegate void OnGoalChangedFun(TimeLimitedGoal new_goal, TimeLimitedGoal old_goal);
   public event OnGoalChangedFun OnGoalChanged;
 
   public List<TimeLimitedGoal> primary_goals = new List<TimeLimitedGoal>();
