@@ -382,8 +382,8 @@ public class World : MonoBehaviour {
 
     // UpdateLayer walks these lists by index and assumes ascending y. Every AddObject must happen
     // before this sort, or the windowed scan can skip objects.
-    foreach(var bgs in layer_objects) {
-      bgs.Sort(delegate(WorldObject a, WorldObject b) {
+    foreach(var layer_list in layer_objects) {
+      layer_list.Sort(delegate(WorldObject a, WorldObject b) {
         if(a.position.y > b.position.y) return 1;
         else if(a.position.y < b.position.y) return -1;
         else return 0;
@@ -502,7 +502,7 @@ public class World : MonoBehaviour {
   /// despawned right after it appears.
   /// </summary>
   void UpdateLayer(int layer_idx, Direction travel_dir) {
-    var bgs = layer_objects[layer_idx];
+    var layer_list = layer_objects[layer_idx];
     var scale = root_go.transform.lossyScale.x;
 
     // Figure out where we should start a search from. This lets us leverage the sorted ordering of the world objects and criteria.
@@ -510,20 +510,20 @@ public class World : MonoBehaviour {
     int last_idx = last_loaded_idxs[layer_idx];
     // With no remembered index, an UP scan starts at the bottom of the list and a DOWN scan starts
     // at the top.
-    int idx = (last_idx != -1) ? last_idx + id_inc : (travel_dir == Direction.UP) ? 0 : bgs.Count - 1;
+    int idx = (last_idx != -1) ? last_idx + id_inc : (travel_dir == Direction.UP) ? 0 : layer_list.Count - 1;
 
     // Check for items that need to be made to exist.
-    for(int k = idx; k >= 0 && k < bgs.Count; k += id_inc) {
-      var wo = bgs[k];
+    for(int k = idx; k >= 0 && k < layer_list.Count; k += id_inc) {
+      var wo = layer_list[k];
       // Skips objects already shown and objects that were killed. A killed object stays hidden
       // until ResurrectPoints.
       if((wo.go != null && wo.go.activeInHierarchy) || !wo.is_alive) continue;
 
       var mult = parallax_multipliers[layer_idx];
-      var weird_height_calculation = mult * observer.transform.position.y;
+      var layer_parallax_offset = mult * observer.transform.position.y;
       // Converts the stored layer position into world height at the observer's current height. A
       // layer with multiplier m is offset by m times the observer's height.
-      var proper_screen_height = (wo.position.y * scale) + weird_height_calculation;
+      var proper_screen_height = (wo.position.y * scale) + layer_parallax_offset;
       var relative_height_to_screen = proper_screen_height - observer.transform.position.y; // Observer sits at 0.5 in Y.
 
       // Do existential checks on the object.
@@ -776,9 +776,9 @@ public class World : MonoBehaviour {
   }
 
   public void ResurrectPoints() {
-    foreach(var bgs in layer_objects) {
-      foreach(var b in bgs) {
-        b.is_alive = true;
+    foreach(var layer_list in layer_objects) {
+      foreach(var wo in layer_list) {
+        wo.is_alive = true;
       }
     }
   }
@@ -811,8 +811,8 @@ public class World : MonoBehaviour {
   /// 1.0, so using it as the origin divides by zero.
   /// </summary>
   public static Vector2 LayerToLayerTransform(int origin_layer, int dest_layer, Vector2 pos) {
-    var op = new Vector2(pos.x, pos.y / (1.0f - parallax_multipliers[origin_layer]));
-    return new Vector2(op.x, op.y - op.y * parallax_multipliers[dest_layer]);
+    var layer_0_pos = new Vector2(pos.x, pos.y / (1.0f - parallax_multipliers[origin_layer]));
+    return new Vector2(layer_0_pos.x, layer_0_pos.y - layer_0_pos.y * parallax_multipliers[dest_layer]);
   }
 
   /// <summary>
@@ -820,8 +820,8 @@ public class World : MonoBehaviour {
   /// Example: LayerToLayerTransform(10, 0, 3.4) = 3.4 / (1 - 0.82) ≈ 18.9.
   /// </summary>
   public static float LayerToLayerTransform(int origin_layer, int dest_layer, float val) {
-    var op = val / (1.0f - parallax_multipliers[origin_layer]);
-    return op - op * parallax_multipliers[dest_layer];
+    var layer_0_val = val / (1.0f - parallax_multipliers[origin_layer]);
+    return layer_0_val - layer_0_val * parallax_multipliers[dest_layer];
   }
 
   /// <summary>
@@ -1215,7 +1215,7 @@ public class World : MonoBehaviour {
     int num_gem_fabs = 0;
     int chosen_fab_idx = 0;
 
-    int last_ot = -1;
+    int last_object_type = -1;
 
     while(running_space_used < available_space) {
       if(running_space_used < target_avg_separation * (num_boost_fabs + num_gem_fabs)) running_space_used = target_avg_separation * (num_boost_fabs + num_gem_fabs);
@@ -1225,7 +1225,7 @@ public class World : MonoBehaviour {
 
       // Random.value can return 1.0, so the 0.5 split is not exactly even.
       var object_type = Random.value <= 0.5 ? 0 : 1; // 1 is boost, 0 is gem.
-      if(last_ot == 0) {
+      if(last_object_type == 0) {
         object_type = 1;
       }
 
@@ -1260,7 +1260,7 @@ public class World : MonoBehaviour {
       var future_y_cursors = AddPrefab(fab_prefab, y_cursors.GetLargest() + running_space_used);
 
       running_space_used += future_y_cursors.GetLargest();
-      last_ot = object_type;
+      last_object_type = object_type;
     }
 
     return running_space_used;
