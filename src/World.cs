@@ -378,7 +378,7 @@ public class World : MonoBehaviour {
     AddObject(new WorldObject(new Vector2(0, layer_y_cursors.l_10), "void_portal", 10));
     
     // Main world objects were added above.
-    var space_offsets_6 = AddSpace(layer_y_cursors, 50.0f);
+    AddSpace(layer_y_cursors, 50.0f);
 
     // UpdateLayer walks these lists by index and assumes ascending y. Every AddObject must happen
     // before this sort, or the windowed scan can skip objects.
@@ -402,7 +402,6 @@ public class World : MonoBehaviour {
 
     var cursors = LayerHeights.Create();
     cursors.SetAllRelative(world_y_offset, 0);
-    var scale = root_go.transform.lossyScale.x;
 
     AddObject(WorldObjectFactory.MakeCheckpoint(0, cursors.l_10, true, string.Empty, 0));
     AddObject(WorldObjectFactory.MakeAnimated(0, cursors.l_12, 12, "void_illuminati_stars", 0, "bg"));
