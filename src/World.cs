@@ -788,7 +788,7 @@ public class World : MonoBehaviour {
   /// </summary>
   public void DeactivateCheckpoints() {
     foreach(var cp in checkpoints) {
-      var data = (CheckpointData)cp.data;;
+      var data = (CheckpointData)cp.data;
       if(cp.prefab_path != "ground") {
         data.is_active = false;
         cp.data = data;
