@@ -19,8 +19,8 @@ public class BackgroundTiler : MonoBehaviour
         // Nearest index, halves away from zero: tile_h 10, y 14 gives 1, y -16 gives -2.
         int tile_idx = (int)((y + 0.5f * tile_h * Mathf.Sign(y)) / tile_h);
 
-        Transform t = transform.FindChild("current_tile");
-        if (t.GetComponent<BackgroundTile>().tile_idx != tile_idx)
+        Transform current_tile = transform.FindChild("current_tile");
+        if (current_tile.GetComponent<BackgroundTile>().tile_idx != tile_idx)
         {
             ReflowTiles(tile_idx);
         }
@@ -32,17 +32,17 @@ public class BackgroundTiler : MonoBehaviour
     /// </summary>
     void ReflowTiles(int current_idx)
     {
-        Transform c = transform.FindChild("current_tile");
-        c.GetComponent<BackgroundTile>().tile_idx = current_idx;
-        c.transform.position = new Vector3(0f, current_idx * tile_h, c.transform.position.z);
+        Transform current_tile = transform.FindChild("current_tile");
+        current_tile.GetComponent<BackgroundTile>().tile_idx = current_idx;
+        current_tile.transform.position = new Vector3(0f, current_idx * tile_h, current_tile.transform.position.z);
 
-        Transform p = transform.FindChild("previous_tile");
-        p.GetComponent<BackgroundTile>().tile_idx = current_idx + 1;
-        p.transform.position = new Vector3(0f, (current_idx + 1) * tile_h, c.transform.position.z);
+        Transform previous_tile = transform.FindChild("previous_tile");
+        previous_tile.GetComponent<BackgroundTile>().tile_idx = current_idx + 1;
+        previous_tile.transform.position = new Vector3(0f, (current_idx + 1) * tile_h, current_tile.transform.position.z);
 
-        Transform n = transform.FindChild("next_tile");
-        n.GetComponent<BackgroundTile>().tile_idx = current_idx - 1;
-        n.transform.position = new Vector3(0f, (current_idx - 1) * tile_h, c.transform.position.z);
+        Transform next_tile = transform.FindChild("next_tile");
+        next_tile.GetComponent<BackgroundTile>().tile_idx = current_idx - 1;
+        next_tile.transform.position = new Vector3(0f, (current_idx - 1) * tile_h, current_tile.transform.position.z);
     }
 
 }
