@@ -2,10 +2,10 @@ using UnityEngine;
 
 public class Cloud : MonoBehaviour {
   public Vector2 velocity;
-  Vector3 og_pos;
+  Vector3 start_pos;
 
   void Start() {
-    og_pos = transform.localPosition;
+    start_pos = transform.localPosition;
   }
 
   void FixedUpdate() {
@@ -13,7 +13,7 @@ public class Cloud : MonoBehaviour {
     // Past x ±1.9 the cloud wraps to the other side, with y jittered up to ±0.225 around its
     // start.
     if (!Util.IsInRange(transform.localPosition.x, -1.9f, 1.9f)) { 
-      transform.localPosition = new Vector3(Util.Wrap(transform.localPosition.x, -1.9f, 1.9f), og_pos.y + Random.Range(-0.225f, 0.225f), 0);
+      transform.localPosition = new Vector3(Util.Wrap(transform.localPosition.x, -1.9f, 1.9f), start_pos.y + Random.Range(-0.225f, 0.225f), 0);
     }
   }
 }
