@@ -6,9 +6,3 @@ public class GUICanvas : MonoBehaviour {
     GetComponent<Canvas>().worldCamera = Util.GetGUICamera();
   }
 }
-
-public class GUICamera : MonoBehaviour {
-  void Start() {
-    GetComponent<Camera>().orthographicSize = Screen.height / 100f / 2f;
-  }
-}
