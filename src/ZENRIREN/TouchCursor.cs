@@ -1,5 +1,5 @@
 using UnityEngine;
-using TransformExtentions;
+using TransformExtensions;
 
 namespace ZENRIREN {
 public class TouchCursor : MonoBehaviour {

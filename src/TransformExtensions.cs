@@ -1,5 +1,5 @@
 /// <summary>
 /// Imported by ZENRIREN/TouchCursor.cs, which uses nothing from it.
 /// </summary>
-namespace TransformExtentions {
+namespace TransformExtensions {
 }
