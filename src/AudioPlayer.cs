@@ -16,7 +16,7 @@ public class AudioPlayer : MonoBehaviour
 		const int kNumPreloadedAudioSources = 15;
 		for (int i = 0; i < kNumPreloadedAudioSources; i++)
 		{
-			var go = (GameObject)Instantiate(audio_emitter_prefab);
+			var go = Instantiate(audio_emitter_prefab);
 			go.transform.SetParent(this.transform, false);
             available_sources.Add(go.GetComponent<AudioSource>());
 		}
