@@ -57,7 +57,7 @@ public class SignupForm : MonoBehaviour {
 		if (is_transitioning) return;
 		is_transitioning = true;
 		GameObject root_go = Util.GetRoot();
-		root_go.GetComponent<AudioPlayer>().Play(root_go.GetComponent<AudioProvider>().Get("gui_click_0"), 1, "affected", false, false);
+		root_go.GetComponent<AudioPlayer>().Play(root_go.GetComponent<AudioProvider>().Get("gui_click_0"), 1, ChannelNames.affected, false, false);
 
 		main_menu_screen.GetComponentInChildren<Canvas>().transform.FindChild("content").GetComponent<CanvasGroup>().DOFade(0, 0.25f);
 		main_menu_screen.loader_go.SetActive(true);
