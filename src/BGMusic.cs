@@ -41,7 +41,7 @@ public class BGMusic : MonoBehaviour
 
     public void FadeIn(AudioClip clip, float fade_time = 3f, string channel = "bgm", float volume = 1f)
     {
-        AudioSource s = (source_0 == active_source) ? source_1 : source_0;
+        AudioSource next_source = (source_0 == active_source) ? source_1 : source_0;
 
         // Asking for the clip already playing leaves it untouched.
         if (active_source != null && active_source.clip == clip)
@@ -50,22 +50,22 @@ public class BGMusic : MonoBehaviour
         }
 
         // start fading in the new clip now
-        s.DOKill();
-        s.clip = clip;
-        s.Play();
+        next_source.DOKill();
+        next_source.clip = clip;
+        next_source.Play();
         // Volume is set first so From() fades from 0 up to it.
-        s.volume = volume;
-        s.DOFade(0f, fade_time).From().SetUpdate(true);
+        next_source.volume = volume;
+        next_source.DOFade(0f, fade_time).From().SetUpdate(true);
 
         // Uses the first group in this mixer matching channel; throws if none match.
-        var groups = s.outputAudioMixerGroup.audioMixer.FindMatchingGroups(channel);
+        var groups = next_source.outputAudioMixerGroup.audioMixer.FindMatchingGroups(channel);
 
         if (groups.Length < 1)
         {
             throw new Exception("mixer group not found");
         }
 
-        s.outputAudioMixerGroup = groups[0];
+        next_source.outputAudioMixerGroup = groups[0];
 
         // On the first call no source is active yet, so there is nothing to fade out.
         if (active_source != null)
@@ -77,7 +77,7 @@ public class BGMusic : MonoBehaviour
             active_source.DOFade(0f, fade_time).SetUpdate(true).OnComplete(delegate () { active_source_closure.Stop(); });
         }
 
-        active_source = s;
+        active_source = next_source;
     }
 
     public void FadeTo(float gain, float time)

@@ -5,11 +5,11 @@ public class CloseButton : MonoBehaviour {
 
   void Start() {
     GameObject go = Util.GetRoot();
-    var ap = go.GetComponent<AudioPlayer>();
+    var audio_player = go.GetComponent<AudioPlayer>();
     var provider = go.GetComponent<AudioProvider>();
     // Plays the click on the gui channel and then closes the dialog.
     GetComponent<UnityEngine.UI.Button>().onClick.AddListener(delegate() { 
-      ap.Play(provider.Get("gui_click_1"), 1f, ChannelNames.gui);
+      audio_player.Play(provider.Get("gui_click_1"), 1f, ChannelNames.gui);
       dialog.Close(); 
     });
   }

@@ -11,9 +11,9 @@ class OnTouch : MonoBehaviour {
 	  // Each touch is raycast against 2D colliders through this object's camera.
 	  for (int i = 0; i < Input.touchCount; i++) {
 		Ray ray = GetComponent<Camera>().ScreenPointToRay(Input.GetTouch (i).position);
-		RaycastHit2D hit2 = Physics2D.GetRayIntersection(ray);
-		if (hit2) {
-			GameObject thisHitObject = hit2.transform.gameObject;
+		RaycastHit2D hit = Physics2D.GetRayIntersection(ray);
+		if (hit) {
+			GameObject thisHitObject = hit.transform.gameObject;
 			if (Input.GetTouch(i).phase == TouchPhase.Began) {
 			    lastHitObject = thisHitObject;
 			    thisHitObject.SendMessage("OnPointerDown");

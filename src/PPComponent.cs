@@ -58,11 +58,11 @@ public abstract class PPComponent : MonoBehaviour
 	{
 		List<GameObject> live_depends = new List<GameObject>();
 
-		foreach(string s in dependencies)
+		foreach(string dependency_path in dependencies)
 		{
 			// Only the part after the last '/' is used, so "ui/panel" is looked up as "panel".
 			// GameObject.Find skips inactive objects.
-			string name = s.Substring(s.LastIndexOf('/') + 1);
+			string name = dependency_path.Substring(dependency_path.LastIndexOf('/') + 1);
 
 			GameObject dep = GameObject.Find(name);
 			

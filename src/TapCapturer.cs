@@ -28,10 +28,10 @@ public class TapCapturer: MonoBehaviour, IPointerUpHandler, IPointerDownHandler,
 		if (to_everyone) {
 			for (int i = 0; i < listeners.Count; i++) ExecuteEvents.Execute(listeners[i].gameObject, pe, ev);
 		} else {
-			var r = new List<RaycastResult>(5);
-			EventSystem.current.RaycastAll(pe, r);
-			for (int i = 0; i < r.Count; i++) {
-				GameObject rgo = r[i].gameObject;
+			var results = new List<RaycastResult>(5);
+			EventSystem.current.RaycastAll(pe, results);
+			for (int i = 0; i < results.Count; i++) {
+				GameObject rgo = results[i].gameObject;
 				if (listeners.Contains(rgo)) {
 					// Skips itself to avoid forwarding its own events back into itself.
 					if (rgo == gameObject) continue;

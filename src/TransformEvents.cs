@@ -4,7 +4,7 @@ using UnityEngine;
 /// Raises on_change_position with old and new world position once per frame when the object moved.
 /// </summary>
 public class TransformEvents : MonoBehaviour {
-	public delegate void OnChangePosition(Vector3 ov, Vector3 nv);
+	public delegate void OnChangePosition(Vector3 old_position, Vector3 new_position);
 
 	public event OnChangePosition on_change_position;
 

@@ -23,9 +23,9 @@ public static class Util {
 	public static float time_scale {
 		get { return _time_scale; }
 		set {
-			float ov = _time_scale;
+			float old_value = _time_scale;
 			_time_scale = value;
-			if (value != ov && OnChangeTimeScale != null) OnChangeTimeScale(value, ov);
+			if (value != old_value && OnChangeTimeScale != null) OnChangeTimeScale(value, old_value);
 		}
 	}
 
