@@ -170,10 +170,10 @@ public class DissolveUpText : MonoBehaviour
 				{
 					// The midpoint of corners 0 and 2 is the glyph centre; moving vertices
 					// relative to it keeps the translation about the glyph.
-					Vector2 charMidBasline = (sourceVertices[vertexIndex + 0] + sourceVertices[vertexIndex + 2]) / 2;
+					Vector2 charCenter = (sourceVertices[vertexIndex + 0] + sourceVertices[vertexIndex + 2]) / 2;
 
 					// Need to translate all 4 vertices to the character's vertex.
-					Vector3 offset = charMidBasline;
+					Vector3 offset = charCenter;
 
 					Vector3[] destinationVertices = copyOfVertices[materialIndex];
 

@@ -65,7 +65,7 @@ public class StartupController : MonoBehaviour {
 		bool has_enabled_social_or_not = false;
 		if (do_enable_social != -1) {
 			// The answer is applied only after Init, since enabling needs an initialised profile.
-			profile_go.GetComponent<Profile>().EnableSocial(do_enable_social != 0, true, (bool on_success) => {
+			profile_go.GetComponent<Profile>().EnableSocial(do_enable_social != 0, true, (bool success) => {
 				// They could do enable it or not enable it; doesn't matter, --
 				// the point is that now we have initted and are ready to move on in the flow
 				has_enabled_social_or_not = true;
