@@ -36,8 +36,7 @@ public class RootAchievementListeners : MonoBehaviour {
     }
 
     void CheckForUnlockedYoyos() {
-        // Only ids with a def count (was Count - 1, for a NONE that Profile.Init's legacy rule
-        // already removed, so owning every yoyo never got there).
+        // Only ids with a def count.
         if (Util.GetProfile().GetUnlockedYoyoIDs().FindAll(GetComponent<YoyoDefProvider>().Has).Count >= this.total_num_yoyos) {
             brarelor_achievements.Achieve(AchievementIDs.unlock_all_yoyos);
             this.on_step -= CheckForUnlockedYoyos;
