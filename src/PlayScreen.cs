@@ -114,7 +114,7 @@ public class PlayScreen : MonoBehaviour
 				// mirrors the inverse of the last launch direction so the arrow points the way a
 				// tap would switch to.
 				change_direction_button.transform.parent.gameObject.SetActive(true);
-				change_direction_button.transform.localScale = new Vector3((int)-Util.GetYoyoBody().last_launch_rot_dir, 1, 1);
+				change_direction_button.transform.localScale = new Vector3(-Util.GetYoyoBody().last_launch_rot_dir, 1, 1);
 			}
 			else
 			{

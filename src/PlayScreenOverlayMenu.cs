@@ -308,7 +308,7 @@ public class PlayScreenOverlayMenu : MonoBehaviour {
       // Buff adds half the earned gold, truncated. 7 gold gives a bonus of 3. The gold >= 2 check
       // means a bonus of 0 is never awarded.
       if (Util.GetYoyoBody().is_gold_buffed && gold >= 2) {
-        int gold_bonus = (int)((float)gold * 0.5f);
+        int gold_bonus = (int)(gold * 0.5f);
         profile.AddGold(gold_bonus);
 
         Util.GetRoot().GetComponent<FunctionScheduler>().CallDelayed(() => {
@@ -351,7 +351,7 @@ public class PlayScreenOverlayMenu : MonoBehaviour {
         return;
       }
       Destroy(this.gameObject);
-    }, (float)4 * (1.0f / (float)Application.targetFrameRate));
+    }, 4 * (1.0f / Application.targetFrameRate));
   }
 
   /// <summary>

@@ -35,7 +35,7 @@ public class TutorialRunner : MonoBehaviour
 
 	private IEnumerator RunSteps()
 	{
-		tap_capturer = (Instantiate(tap_capturer_fab) as GameObject).GetComponent<TapCapturer>();
+		tap_capturer = Instantiate(tap_capturer_fab).GetComponent<TapCapturer>();
 		tap_capturer.transform.SetParent(Util.GetGUICanvas().transform, false);
 
 		if(Util.GetProfile().data.last_tut_step != TutorialStep.None)
@@ -160,7 +160,7 @@ public class TutorialRunner : MonoBehaviour
 		// instruction appears.
 		Util.GetYoyoBody().yoyo_loop.GetComponent<YoyoLoop>().can_interact = false;
 
-		GameObject throw_tut_go = Instantiate(how_to_throw_fab) as GameObject;
+		GameObject throw_tut_go = Instantiate(how_to_throw_fab);
 		throw_tut_go.transform.SetParent(transform, false);
 		throw_tut_go.transform.localPosition = throw_tut_go.transform.parent.InverseTransformPoint(Util.GetYoyoBody().transform.position)+
 		                                       new Vector3(0.0f, -0.345f); //hack BAD
@@ -447,7 +447,7 @@ public class TutorialRunner : MonoBehaviour
 		Util.GetProfile().data.last_tut_step = last_completed_step;
 		Util.GetProfile().Save();
 
-		GameObject steer_instruction_go = Instantiate(steer_instruction_fab) as GameObject;
+		GameObject steer_instruction_go = Instantiate(steer_instruction_fab);
 		steer_instruction_go.transform.SetParent(Util.GetGUICanvas().transform, false);
 		steer_instruction_go.GetComponent<CanvasGroup>().alpha = 0.0f;
 		// sign flips after each pass, so the instruction alternates between +60 and -60 on x and
@@ -685,7 +685,7 @@ public class TutorialRunner : MonoBehaviour
 	private TutorialPointer PlaceTutorialPointer(string text, GameObject go, Vector3 offset,
 												 Direction dir_to_point = Direction.RIGHT, bool do_animate = true)
 	{
-		GameObject tut_go = Instantiate(tutorial_pointer_fab) as GameObject;
+		GameObject tut_go = Instantiate(tutorial_pointer_fab);
 		tut_go.transform.SetParent(Util.GetGUICanvas().transform, false);
 
 		// Objects on the canvas are projected with the GUI camera, and scene objects with the main
