@@ -174,8 +174,8 @@ public class PlayScreen : MonoBehaviour
 			// direction and the button's mirror are all flipped together to stay in step.
 			int dir = -Util.GetYoyoBody().last_launch_rot_dir;
 
-			RelaunchIndicator rind = FindObjectOfType<RelaunchIndicator>();
-			rind.Init(dir);
+			RelaunchIndicator relaunch_indicator = FindObjectOfType<RelaunchIndicator>();
+			relaunch_indicator.Init(dir);
 			Util.GetYoyoBody().last_launch_rot_dir = dir;
 
 			// flip self
@@ -269,13 +269,13 @@ public class PlayScreen : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		bool is_dm = Util.GetProfile().GetIsDebugMode();
-		bool dp_active = debug_panel.gameObject.activeSelf;
-		if (!dp_active && is_dm)
+		bool is_debug_mode = Util.GetProfile().GetIsDebugMode();
+		bool is_debug_panel_active = debug_panel.gameObject.activeSelf;
+		if (!is_debug_panel_active && is_debug_mode)
 		{
 			debug_panel.gameObject.SetActive(true);
 		}
-		else if (dp_active && !is_dm)
+		else if (is_debug_panel_active && !is_debug_mode)
 		{
 			debug_panel.gameObject.SetActive(false);
 		}
