@@ -39,22 +39,22 @@ public class SettingsMenu : MonoBehaviour {
 		music_toggle.onValueChanged.AddListener(
 			delegate(float slider_val) {
 				audio_player.Play(audio_provider.Get("gui_click_1"), 1, ChannelNames.gui, false, false);
-				bool enabled = Util.GetProfile().IsBGMusicEnabled();
-				Util.GetProfile().SetBGMusicEnabled(!enabled, false);
-				// Muting takes the old value: if music was on (enabled true), it is now off and
+				bool was_enabled = Util.GetProfile().IsBGMusicEnabled();
+				Util.GetProfile().SetBGMusicEnabled(!was_enabled, false);
+				// Muting takes the old value: if music was on (was_enabled true), it is now off and
 				// gets muted.
-				bg_music.Mute(enabled);
+				bg_music.Mute(was_enabled);
 			});
 
 		sfx_toggle.value = Util.GetProfile().IsSFXEnabled() ? 1 : 0;
 		sfx_toggle.onValueChanged.AddListener(
 			delegate(float slider_val) {
 				audio_player.Play(audio_provider.Get("gui_click_1"), 1, ChannelNames.gui, false, false);
-				bool enabled = Util.GetProfile().IsSFXEnabled();
-				Util.GetProfile().SetSFXEnabled(!enabled, false);
+				bool was_enabled = Util.GetProfile().IsSFXEnabled();
+				Util.GetProfile().SetSFXEnabled(!was_enabled, false);
 				// While effects are soft-muted, the hard mute is left untouched so lifting the
 				// soft mute cannot unmute sounds the player turned off.
-				if (!sfx.IsSoftMuted()) sfx.Mute(enabled);
+				if (!sfx.IsSoftMuted()) sfx.Mute(was_enabled);
 			});
 
 		support_button.onClick.AddListener(() => Application.OpenURL("mailto:hello@studio.example?subject=Yo%20to%20the%20Yo!&body=Device%20details%3A%0A%0AWhat's%20up%3A"));
