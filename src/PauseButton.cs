@@ -19,7 +19,7 @@ public class PauseButton : MonoBehaviour
 			play_screen.TogglePauseOverlay();
 		});
 
-		Util.OnChangePauseState += OnChangePauseStateFun;
+		Util.OnChangePauseState += OnChangePauseStateListener;
 	}
 
 	private void SetState(bool is_paused)
@@ -40,7 +40,7 @@ public class PauseButton : MonoBehaviour
 	}
 
 	// Event Handling
-	private void OnChangePauseStateFun(bool is_paused)
+	private void OnChangePauseStateListener(bool is_paused)
 	{
 		SetState(is_paused);
 	}
@@ -48,6 +48,6 @@ public class PauseButton : MonoBehaviour
 	private void OnDestroy()
 	{
 		// The event is static, so it would outlive this button.
-		Util.OnChangePauseState -= OnChangePauseStateFun;
+		Util.OnChangePauseState -= OnChangePauseStateListener;
 	}
 }
