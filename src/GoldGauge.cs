@@ -234,5 +234,5 @@ public class GoldGauge : MonoBehaviour {
   }
 
   public delegate void OnCloseIAPFun();
-  public delegate void OnOpenIAPFun(Dialog rect_transform);
+  public delegate void OnOpenIAPFun(Dialog iap_dialog);
 }
