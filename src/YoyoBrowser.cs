@@ -196,7 +196,7 @@ public class YoyoBrowser : MonoBehaviour {
     /// Moves one notch per swipe: a left swipe goes to the next item, any other swipe to the
     /// previous one.
     /// </summary>
-    void SwipeListener(TKSwipeRecognizer r) {
+    void SwipeListener(TKSwipeRecognizer recognizer) {
 
         // Swipes that arrive while a scroll is running are dropped, so only one tween runs at a
         // time.
@@ -208,7 +208,7 @@ public class YoyoBrowser : MonoBehaviour {
         int current_notch_idx = Mathf.Clamp(Mathf.RoundToInt(-container_x_pos / item_width), 0, container.childCount - 1);
 
         int target_notch_idx = current_notch_idx;
-        if (r.completedSwipeDirection == TKSwipeDirection.Left) {
+        if (recognizer.completedSwipeDirection == TKSwipeDirection.Left) {
             target_notch_idx++;
         } else {
             target_notch_idx--;
