@@ -72,8 +72,7 @@ public class Profile : MonoBehaviour {
         }
 
         public ProfileData Clone() {
-            ProfileData clone = new ProfileData(this);
-            return clone;
+            return new ProfileData(this);
         }
     }
 

@@ -27,11 +27,7 @@ public class ReviewDialog : MonoBehaviour {
         });
         step_2.FindChild("yes_button").GetComponent<PPButton>().onClick.AddListener(() => {
             BRARELORAnalytics.ReviewPleaResponse(true, 1);
-            string app_id = string.Empty;
-
-            app_id = "market://details?id=com.lornevia.yototheyo";
-            
-            Application.OpenURL(app_id);
+            Application.OpenURL("market://details?id=com.lornevia.yototheyo");
             dialog.Close();
         });
     }
