@@ -132,7 +132,7 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             bool any = false;
-            foreach (var go in GetComponentsInChildren<Transform>()) any |= go.go.Send(methodName, parameter);
+            foreach (var t in GetComponentsInChildren<Transform>()) any |= t.go.Send(methodName, parameter);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
         bool Send(string method, object value)
