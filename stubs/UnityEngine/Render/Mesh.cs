@@ -5,27 +5,27 @@ namespace UnityEngine
 {
     public sealed class Mesh : Object
     {
-        Vector3[] v = new Vector3[0], n = new Vector3[0];
-        Vector2[] u = new Vector2[0];
-        Color[] c = new Color[0];
-        int[] t = new int[0];
+        Vector3[] m_Vertices = new Vector3[0], m_Normals = new Vector3[0];
+        Vector2[] m_UV = new Vector2[0];
+        Color[] m_Colors = new Color[0];
+        int[] m_Triangles = new int[0];
 
-        public Vector3[] vertices { get => (Vector3[])v.Clone(); set => v = (Vector3[])value.Clone(); }
-        public Vector3[] normals { get => (Vector3[])n.Clone(); set => n = (Vector3[])value.Clone(); }
-        public Vector2[] uv { get => (Vector2[])u.Clone(); set => u = (Vector2[])value.Clone(); }
-        public Color[] colors { get => (Color[])c.Clone(); set => c = (Color[])value.Clone(); }
-        public int[] triangles { get => (int[])t.Clone(); set => t = (int[])value.Clone(); }
+        public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set => m_Vertices = (Vector3[])value.Clone(); }
+        public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])value.Clone(); }
+        public Vector2[] uv { get => (Vector2[])m_UV.Clone(); set => m_UV = (Vector2[])value.Clone(); }
+        public Color[] colors { get => (Color[])m_Colors.Clone(); set => m_Colors = (Color[])value.Clone(); }
+        public int[] triangles { get => (int[])m_Triangles.Clone(); set => m_Triangles = (int[])value.Clone(); }
         public Bounds bounds { get; set; }
 
         public void RecalculateBounds()
         {
-            if (v.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(v[0], Vector3.zero);
-            foreach (var p in v) b.Encapsulate(p);
+            if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
+            var b = new Bounds(m_Vertices[0], Vector3.zero);
+            foreach (var p in m_Vertices) b.Encapsulate(p);
             bounds = b;
         }
-        public void Clear() { v = new Vector3[0]; n = new Vector3[0]; u = new Vector2[0]; c = new Color[0]; t = new int[0]; bounds = new Bounds(); }
-        internal Mesh Copy() => new Mesh { name = name + " Instance", v = v, n = n, u = u, c = c, t = t, bounds = bounds };
+        public void Clear() { m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_UV = new Vector2[0]; m_Colors = new Color[0]; m_Triangles = new int[0]; bounds = new Bounds(); }
+        internal Mesh Copy() => new Mesh { name = name + " Instance", m_Vertices = m_Vertices, m_Normals = m_Normals, m_UV = m_UV, m_Colors = m_Colors, m_Triangles = m_Triangles, bounds = bounds };
     }
 
     public sealed class MeshFilter : Component
