@@ -53,7 +53,7 @@ namespace UnityEngine
         internal Wait wait;
         internal double until;
         internal int frame;
-        internal Coroutine on, waiter;
+        internal Coroutine awaited, waiter;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator root, string name)
@@ -77,7 +77,7 @@ namespace UnityEngine
             {
                 case Wait.Frame: return phase == Wait.Frame && frame < Time.frameCount;
                 case Wait.Seconds: return phase == Wait.Frame && frame < Time.frameCount && Time.timeD >= until;
-                case Wait.Routine: return phase == Wait.Frame && on.done;
+                case Wait.Routine: return phase == Wait.Frame && awaited.done;
                 default: return phase == wait;
             }
         }
@@ -98,7 +98,7 @@ namespace UnityEngine
                     if (stack.Count == 0)
                     {
                         Finish();
-                        if (waiter != null && waiter.on == this && !waiter.done) waiter.Step();
+                        if (waiter != null && waiter.awaited == this && !waiter.done) waiter.Step();
                         return;
                     }
                     continue;
@@ -109,7 +109,7 @@ namespace UnityEngine
                     case WaitForSeconds w: wait = Wait.Seconds; until = Time.timeD + w.seconds; return;
                     case WaitForEndOfFrame _: wait = Wait.EndOfFrame; return;
                     case WaitForFixedUpdate _: wait = Wait.Fixed; return;
-                    case Coroutine c: if (c.done) continue; wait = Wait.Routine; on = c; c.waiter = this; return;
+                    case Coroutine c: if (c.done) continue; wait = Wait.Routine; awaited = c; c.waiter = this; return;
                     case IEnumerator n: stack.Push(n); continue;
                     default: wait = Wait.Frame; return;
                 }
