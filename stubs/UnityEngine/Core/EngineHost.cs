@@ -32,7 +32,7 @@ namespace UnityEngine
         // ---- messages ----
         const int Awake = 0, OnEnable = 1, Start = 2, FixedUpdate = 3, Update = 4, LateUpdate = 5, OnDisable = 6, OnDestroy = 7, OnApplicationPause = 8;
         static readonly string[] names = { "Awake", "OnEnable", "Start", "FixedUpdate", "Update", "LateUpdate", "OnDisable", "OnDestroy", "OnApplicationPause" };
-        internal sealed class Msg { public MethodInfo m; public Action<Component> f; }
+        internal sealed class Msg { public MethodInfo method; public Action<Component> fastCall; }
         static readonly Dictionary<Type, Msg[]> msgCache = new Dictionary<Type, Msg[]>();
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
 
@@ -46,7 +46,7 @@ namespace UnityEngine
                 var m = Method(t, names[i], i == OnApplicationPause ? 1 : 0);
                 if (m == null) continue;
                 any = true;
-                r[i] = new Msg { m = m, f = m.ReturnType == typeof(void) && i != OnApplicationPause
+                r[i] = new Msg { method = m, fastCall = m.ReturnType == typeof(void) && i != OnApplicationPause
                     ? (Action<Component>)typeof(EngineHost).GetMethod(nameof(Fast), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(m.DeclaringType).Invoke(null, new object[] { m }) : null };
             }
             return msgCache[t] = any ? r : null;
@@ -84,14 +84,14 @@ namespace UnityEngine
         }
         static void Call(Component c, int k)
         {
-            var g = c.msgs?[k];
-            if (g == null) return;
-            if (g.f != null)
+            var msg = c.msgs?[k];
+            if (msg == null) return;
+            if (msg.fastCall != null)
             {
-                try { g.f(c); } catch (Exception x) { Debug.LogException(x); }
+                try { msg.fastCall(c); } catch (Exception x) { Debug.LogException(x); }
                 return;
             }
-            var r = Invoke(c, g.m, null);
+            var r = Invoke(c, msg.method, null);
             if (k == Start && r is IEnumerator e && c is MonoBehaviour mb && !c.destroyed) mb.Begin(e, null);
         }
 
@@ -198,7 +198,7 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationPause(paused) to every live component, as the player does.</summary>
         public static void ApplicationPause(bool paused)
         {
-            foreach (var c in comps.ToArray()) if (c.msgs[OnApplicationPause] != null && c.live && !c.destroyed) Call(c, c.msgs[OnApplicationPause].m, paused);
+            foreach (var c in comps.ToArray()) if (c.msgs[OnApplicationPause] != null && c.live && !c.destroyed) Call(c, c.msgs[OnApplicationPause].method, paused);
         }
 
         internal static void DestroyNow(Object o)
