@@ -173,10 +173,10 @@ namespace UnityEngine
             Input.BeginFrame();
             if (nextFrame.Count > 0) { var a = nextFrame.ToArray(); nextFrame.Clear(); foreach (var f in a) try { f(); } catch (Exception e) { Debug.LogException(e); } }
             RunStarts();
-            for (int steps = 0; Time.ft + Time.fixedDeltaTime <= Time.t; steps++)
+            for (int steps = 0; Time.fixedClock + Time.fixedDeltaTime <= Time.clock; steps++)
             {
-                if (steps == 8) { Time.ft = Time.t; break; }
-                Time.ft += Time.fixedDeltaTime;
+                if (steps == 8) { Time.fixedClock = Time.clock; break; }
+                Time.fixedClock += Time.fixedDeltaTime;
                 Time.inFixed = true;
                 Send(FixedUpdate);
                 Resume(Coroutine.Wait.Fixed);

@@ -9,30 +9,30 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double t, ut, ft, lvl;
+        internal static double clock, unscaledClock, fixedClock, levelLoadedAt;
         internal static bool inFixed;
-        static float delta, udelta;
-        internal static double timeD => t;
-        public static float time => (float)(inFixed ? ft : t);
+        static float delta, unscaledDelta;
+        internal static double timeD => clock;
+        public static float time => (float)(inFixed ? fixedClock : clock);
         public static float deltaTime => inFixed ? fixedDeltaTime : delta;
-        public static float unscaledTime => (float)ut;
-        public static float unscaledDeltaTime => udelta;
-        public static float fixedTime => (float)ft;
+        public static float unscaledTime => (float)unscaledClock;
+        public static float unscaledDeltaTime => unscaledDelta;
+        public static float fixedTime => (float)fixedClock;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static float realtimeSinceStartup => (float)ut;
-        public static float timeSinceLevelLoad => (float)(t - lvl);
+        public static float realtimeSinceStartup => (float)unscaledClock;
+        public static float timeSinceLevelLoad => (float)(clock - levelLoadedAt);
         public static int frameCount { get; private set; }
 
         internal static void Advance(float d)
         {
-            udelta = d; delta = d * timeScale;
-            t += delta; ut += d; frameCount++;
+            unscaledDelta = d; delta = d * timeScale;
+            clock += delta; unscaledClock += d; frameCount++;
         }
-        internal static void LevelLoaded() => lvl = t;
+        internal static void LevelLoaded() => levelLoadedAt = clock;
         internal static void Reset()
         {
-            t = ut = ft = lvl = 0; delta = udelta = 0; inFixed = false; frameCount = 0;
+            clock = unscaledClock = fixedClock = levelLoadedAt = 0; delta = unscaledDelta = 0; inFixed = false; frameCount = 0;
             fixedDeltaTime = 0.02f; timeScale = 1f;
         }
     }
