@@ -3,11 +3,11 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static int s = System.Environment.TickCount;
-        static System.Random rng = new System.Random(s);
+        static int currentSeed = System.Environment.TickCount;
+        static System.Random rng = new System.Random(currentSeed);
 
-        public static void InitState(int seed) { s = seed; rng = new System.Random(seed); }
-        public static int seed { get => s; set => InitState(value); }
+        public static void InitState(int seed) { currentSeed = seed; rng = new System.Random(seed); }
+        public static int seed { get => currentSeed; set => InitState(value); }
 
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * value;
