@@ -78,17 +78,17 @@ namespace UnityEngine
             var png = new MemoryStream();
             png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
             var hdr = new byte[13];
-            Be(hdr, 0, (uint)width); Be(hdr, 4, (uint)height);
+            WriteBigEndian(hdr, 0, (uint)width); WriteBigEndian(hdr, 4, (uint)height);
             hdr[8] = 8; hdr[9] = (byte)(alpha ? 6 : 2);
             Chunk(png, "IHDR", hdr); Chunk(png, "IDAT", raw.ToArray()); Chunk(png, "IEND", new byte[0]);
             return png.ToArray();
         }
 
-        static void Be(byte[] b, int o, uint v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
+        static void WriteBigEndian(byte[] b, int o, uint v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
         static void Chunk(Stream s, string type, byte[] data)
         {
             var b = new byte[12 + data.Length];
-            Be(b, 0, (uint)data.Length);
+            WriteBigEndian(b, 0, (uint)data.Length);
             for (int i = 0; i < 4; i++) b[4 + i] = (byte)type[i];
             data.CopyTo(b, 8);
             uint crc = 0xFFFFFFFF;
@@ -97,7 +97,7 @@ namespace UnityEngine
                 crc ^= b[i];
                 for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
             }
-            Be(b, 8 + data.Length, ~crc);
+            WriteBigEndian(b, 8 + data.Length, ~crc);
             s.Write(b, 0, b.Length);
         }
     }
