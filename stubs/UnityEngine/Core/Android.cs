@@ -26,7 +26,7 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Record(methodName, args);
-            if (methodName.StartsWith("startActivity") && args.Length > 0 && args[0] is AndroidJavaObject i && i.value == "chooser")
+            if (methodName.StartsWith("startActivity") && args.Length > 0 && args[0] is AndroidJavaObject intent && intent.value == "chooser")
                 EngineHost.nextFrame.Add(() =>
                 {
                     Debug.Log("[Share] the share chooser closed: OnSocialShareCompleted to root");
