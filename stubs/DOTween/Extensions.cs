@@ -34,27 +34,27 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        internal static Tweener F(object o, DOGetter<float> g, DOSetter<float> s, float end, float d, bool snap = false)
+        internal static Tweener FloatTween(object o, DOGetter<float> g, DOSetter<float> s, float end, float d, bool snap = false)
             => DOTween.Make(o, g, s, end, d, (a, b, t) => { float v = a + (b - a) * t; return snap ? Mathf.Round(v) : v; });
 
-        internal static Tweener V3(object o, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float d, bool snap = false)
-            => DOTween.Make(o, g, s, end, d, (a, b, t) => R(a + (b - a) * t, snap));
+        internal static Tweener VectorTween(object o, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float d, bool snap = false)
+            => DOTween.Make(o, g, s, end, d, (a, b, t) => Snapped(a + (b - a) * t, snap));
 
-        internal static Tweener C(object o, DOGetter<Color> g, DOSetter<Color> s, Color end, float d)
+        internal static Tweener ColorTween(object o, DOGetter<Color> g, DOSetter<Color> s, Color end, float d)
             => DOTween.Make(o, g, s, end, d, (a, b, t) => a + (b - a) * t);
 
         // One axis of a vector property; the other axes stay live.
-        internal static Tweener Ax(object o, Func<Vector3> g, Action<Vector3> s, int i, float end, float d, bool snap = false)
-            => F(o, () => i == 0 ? g().x : i == 1 ? g().y : g().z, x => { var v = g(); if (i == 0) v.x = x; else if (i == 1) v.y = x; else v.z = x; s(v); }, end, d, snap);
+        internal static Tweener AxisTween(object o, Func<Vector3> g, Action<Vector3> s, int i, float end, float d, bool snap = false)
+            => FloatTween(o, () => i == 0 ? g().x : i == 1 ? g().y : g().z, x => { var v = g(); if (i == 0) v.x = x; else if (i == 1) v.y = x; else v.z = x; s(v); }, end, d, snap);
 
-        static Vector3 R(Vector3 v, bool snap) => snap ? new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z)) : v;
+        static Vector3 Snapped(Vector3 v, bool snap) => snap ? new Vector3(Mathf.Round(v.x), Mathf.Round(v.y), Mathf.Round(v.z)) : v;
 
         // Punch: oscillates around the start toward punch (and back by elasticity), dying out at the end.
         internal static Tweener Punch(object o, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 punch, float d, int vibrato, float elasticity, bool snap = false)
             => DOTween.Make(o, g, s, Vector3.zero, d, (a, _, t) =>
             {
                 float w = Mathf.Sin(vibrato * Mathf.PI * t);
-                return R(a + punch * ((1 - t) * (w < 0 ? w * elasticity : w)), snap);
+                return Snapped(a + punch * ((1 - t) * (w < 0 ? w * elasticity : w)), snap);
             });
 
         // Shake: random waypoints around the start, alternating sides, fading out and back to the start.
@@ -73,20 +73,20 @@ namespace DG.Tweening
             {
                 float f = Mathf.Clamp01(t) * n;
                 int i = Math.Min((int)f, n - 1);
-                return R(a + pts[i] + (pts[i + 1] - pts[i]) * (f - i), snap);
+                return Snapped(a + pts[i] + (pts[i + 1] - pts[i]) * (f - i), snap);
             });
         }
 
-        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) => V3(t, () => t.position, v => t.position = v, endValue, duration, snapping);
-        public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false) => Ax(t, () => t.position, v => t.position = v, 0, endValue, duration, snapping);
-        public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) => Ax(t, () => t.position, v => t.position = v, 1, endValue, duration, snapping);
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) => V3(t, () => t.localPosition, v => t.localPosition = v, endValue, duration, snapping);
-        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) => Ax(t, () => t.localPosition, v => t.localPosition = v, 0, endValue, duration, snapping);
-        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) => Ax(t, () => t.localPosition, v => t.localPosition = v, 1, endValue, duration, snapping);
-        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) => V3(t, () => t.localScale, v => t.localScale = v, endValue, duration);
+        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) => VectorTween(t, () => t.position, v => t.position = v, endValue, duration, snapping);
+        public static Tweener DOMoveX(this Transform t, float endValue, float duration, bool snapping = false) => AxisTween(t, () => t.position, v => t.position = v, 0, endValue, duration, snapping);
+        public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) => AxisTween(t, () => t.position, v => t.position = v, 1, endValue, duration, snapping);
+        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) => VectorTween(t, () => t.localPosition, v => t.localPosition = v, endValue, duration, snapping);
+        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) => AxisTween(t, () => t.localPosition, v => t.localPosition = v, 0, endValue, duration, snapping);
+        public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) => AxisTween(t, () => t.localPosition, v => t.localPosition = v, 1, endValue, duration, snapping);
+        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) => VectorTween(t, () => t.localScale, v => t.localScale = v, endValue, duration);
         public static Tweener DOScale(this Transform t, float endValue, float duration) => t.DOScale(new Vector3(endValue, endValue, endValue), duration);
-        public static Tweener DOScaleX(this Transform t, float endValue, float duration) => Ax(t, () => t.localScale, v => t.localScale = v, 0, endValue, duration);
-        public static Tweener DOScaleY(this Transform t, float endValue, float duration) => Ax(t, () => t.localScale, v => t.localScale = v, 1, endValue, duration);
+        public static Tweener DOScaleX(this Transform t, float endValue, float duration) => AxisTween(t, () => t.localScale, v => t.localScale = v, 0, endValue, duration);
+        public static Tweener DOScaleY(this Transform t, float endValue, float duration) => AxisTween(t, () => t.localScale, v => t.localScale = v, 1, endValue, duration);
 
         // Rotations tween the euler angles along the shortest way.
         static Tweener Rot(Transform t, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float d)
@@ -103,7 +103,7 @@ namespace DG.Tweening
         public static Tweener DOShakeRotation(this Transform t, float duration, Vector3 strength, int vibrato = 10, float randomness = 90)
             => Shake(t, () => t.localEulerAngles, v => t.localEulerAngles = v, duration, strength, vibrato, randomness);
 
-        public static Tweener DOFade(this AudioSource a, float endValue, float duration) => F(a, () => a.volume, v => a.volume = v, endValue, duration);
+        public static Tweener DOFade(this AudioSource a, float endValue, float duration) => FloatTween(a, () => a.volume, v => a.volume = v, endValue, duration);
 
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
         public static int DOComplete(this Component target) => DOTween.Complete(target);
@@ -112,17 +112,17 @@ namespace DG.Tweening
     public static class ShortcutExtensions43
     {
         public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration)
-            => ShortcutExtensions.F(r, () => r.color.a, a => { var c = r.color; c.a = a; r.color = c; }, endValue, duration);
+            => ShortcutExtensions.FloatTween(r, () => r.color.a, a => { var c = r.color; c.a = a; r.color = c; }, endValue, duration);
     }
 
     public static class ShortcutExtensions46
     {
-        public static Tweener DOFade(this CanvasGroup g, float endValue, float duration) => ShortcutExtensions.F(g, () => g.alpha, v => g.alpha = v, endValue, duration);
+        public static Tweener DOFade(this CanvasGroup g, float endValue, float duration) => ShortcutExtensions.FloatTween(g, () => g.alpha, v => g.alpha = v, endValue, duration);
 
         public static Tweener DOFade(this Graphic g, float endValue, float duration)
-            => ShortcutExtensions.F(g, () => g.color.a, a => { var c = g.color; c.a = a; g.color = c; }, endValue, duration);
+            => ShortcutExtensions.FloatTween(g, () => g.color.a, a => { var c = g.color; c.a = a; g.color = c; }, endValue, duration);
 
-        public static Tweener DOColor(this Graphic g, Color endValue, float duration) => ShortcutExtensions.C(g, () => g.color, c => g.color = c, endValue, duration);
+        public static Tweener DOColor(this Graphic g, Color endValue, float duration) => ShortcutExtensions.ColorTween(g, () => g.color, c => g.color = c, endValue, duration);
 
         // Only the gradient's colours are used; the image keeps its alpha.
         public static Sequence DOGradientColor(this Image image, Gradient gradient, float duration)
@@ -134,12 +134,12 @@ namespace DG.Tweening
             return s;
         }
 
-        static Tweener AP(RectTransform t, int i, float end, float d, bool snap)
-            => ShortcutExtensions.Ax(t, () => t.anchoredPosition, v => t.anchoredPosition = v, i, end, d, snap);
+        static Tweener AnchorAxisTween(RectTransform t, int i, float end, float d, bool snap)
+            => ShortcutExtensions.AxisTween(t, () => t.anchoredPosition, v => t.anchoredPosition = v, i, end, d, snap);
         public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration, bool snapping = false)
-            => ShortcutExtensions.V3(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration, snapping);
-        public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration, bool snapping = false) => AP(t, 0, endValue, duration, snapping);
-        public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration, bool snapping = false) => AP(t, 1, endValue, duration, snapping);
+            => ShortcutExtensions.VectorTween(t, () => t.anchoredPosition, v => t.anchoredPosition = v, endValue, duration, snapping);
+        public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration, bool snapping = false) => AnchorAxisTween(t, 0, endValue, duration, snapping);
+        public static Tweener DOAnchorPosY(this RectTransform t, float endValue, float duration, bool snapping = false) => AnchorAxisTween(t, 1, endValue, duration, snapping);
 
         public static Tweener DOPunchAnchorPos(this RectTransform t, Vector2 punch, float duration, int vibrato = 10, float elasticity = 1, bool snapping = false)
             => ShortcutExtensions.Punch(t, () => t.anchoredPosition, v => t.anchoredPosition = v, punch, duration, vibrato, elasticity, snapping);
