@@ -152,29 +152,29 @@ namespace DG.Tweening
         internal abstract void SetFrom();
     }
 
-    sealed class Tw<T> : Tweener
+    sealed class ValueTweener<T> : Tweener
     {
         internal DOGetter<T> get;
         internal DOSetter<T> set;
         internal Func<T, T, float, T> lerp;
-        internal T a, b;
+        internal T startValue, endValue;
         bool from;
 
-        internal override void Startup() { if (!from) a = get(); }
+        internal override void Startup() { if (!from) startValue = get(); }
 
         internal override void SetFrom()
         {
             from = true;
             T v = get();
-            a = b;
-            b = v;
-            set(a);
+            startValue = endValue;
+            endValue = v;
+            set(startValue);
         }
 
         internal override void Render(int l, float x0, float x, bool enter)
         {
             float f = Eased(duration > 0 ? x / duration : 1);
-            set(lerp(a, b, loopType == LoopType.Incremental ? l + f : f));
+            set(lerp(startValue, endValue, loopType == LoopType.Incremental ? l + f : f));
         }
     }
 
@@ -290,12 +290,12 @@ namespace DG.Tweening
         }
 
         internal static Tweener Make<T>(object target, DOGetter<T> get, DOSetter<T> set, T end, float duration, Func<T, T, float, T> lerp)
-            => Add(new Tw<T> { target = target, owned = true, get = get, set = set, b = end, duration = duration, lerp = lerp });
+            => Add(new ValueTweener<T> { target = target, owned = true, get = get, set = set, endValue = end, duration = duration, lerp = lerp });
 
         public static Sequence Sequence() => Add(new Sequence());
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-            => Add(new Tw<float> { get = getter, set = setter, b = endValue, duration = duration, lerp = (a, b, t) => a + (b - a) * t });
+            => Add(new ValueTweener<float> { get = getter, set = setter, endValue = endValue, duration = duration, lerp = (a, b, t) => a + (b - a) * t });
 
         public static bool IsTweening(object target) => target != null && tweens.Exists(t => t.active && t.target == target);
 
