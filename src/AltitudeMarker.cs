@@ -40,7 +40,7 @@ public class AltitudeMarker : MonoBehaviour
 
 	GameObject CreateMarkerGO ()
 	{
-		var tmp = (GameObject)Instantiate (marker_fab);
+		var tmp = Instantiate (marker_fab);
 		tmp.transform.SetParent (this.transform, false);
 		tmp.GetComponent<Parallax> ().observer = Camera.main.transform.parent;
 		tmp.GetComponent<Parallax> ().Reset ();

@@ -30,7 +30,7 @@ public class Asteroid : MonoBehaviour
 
     void ShatterAndEffectYoyo(YoyoBody yoyo)
     {
-		var explosion = (GameObject)Instantiate(explosion_fab);
+		var explosion = Instantiate(explosion_fab);
 		explosion.transform.SetParent(this.transform.parent, false);
 		explosion.transform.position = this.transform.position;
 		explosion.GetComponent<AsteroidExplosion>().SetSize(AsteroidSize.LARGE);

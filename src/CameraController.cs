@@ -115,7 +115,7 @@ public class CameraController : MonoBehaviour {
   public float GetUsableViewBottom() { 
     GameObject root_go = Util.GetRoot();
     float scale = root_go.transform.lossyScale.x;
-    ((RectTransform) ((Util.GetGUICanvas().transform.FindChild("bottom_panel"))).GetComponent<RectTransform>()).GetWorldCorners(bottom_panel_corners);
+    Util.GetGUICanvas().transform.FindChild("bottom_panel").GetComponent<RectTransform>().GetWorldCorners(bottom_panel_corners);
     float raw_height = bottom_panel_corners[2].y - bottom_panel_corners[0].y;
     // Bottom of the view sits half a usable height below centre, raised by half the panel height
     // in root units.
@@ -128,7 +128,7 @@ public class CameraController : MonoBehaviour {
     float top = cam.ViewportToWorldPoint(new Vector3(0, 1, 0)).y;
     float bot = cam.ViewportToWorldPoint(new Vector3(0, 0, 0)).y;
     float raw_height = top - bot;
-    ((RectTransform) ((Util.GetGUICanvas().transform.FindChild("bottom_panel"))).GetComponent<RectTransform>()).GetWorldCorners(bottom_panel_corners);
+    Util.GetGUICanvas().transform.FindChild("bottom_panel").GetComponent<RectTransform>().GetWorldCorners(bottom_panel_corners);
     float gui_height = bottom_panel_corners[2].y - bottom_panel_corners[0].y;
     // Screen world height minus the bottom panel, divided by root scale to give root-local units.
     return (raw_height - gui_height) / scale;

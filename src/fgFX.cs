@@ -15,7 +15,7 @@ public class fgFX : MonoBehaviour {
 	/// <summary>
 	/// Starts at -2, which Sign never returns, so the first Update always sets the rotation.
 	/// </summary>
-	private int last_frame_dir = Mathf.RoundToInt(-2);
+	private int last_frame_dir = -2;
 
 	void Start () {
 		this.yoyo = Util.GetYoyoBody();
