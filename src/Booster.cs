@@ -42,7 +42,7 @@ public class Booster : MonoBehaviour {
     Util.GetRoot().GetComponent<FunctionScheduler>().CallDelayed(delegate() { 
       ReturnToNormal(yoyo_closure);
     }, 0.5f);
-    audio_player.Play(boost_clip, 0.25f, "affected");
+    audio_player.Play(boost_clip, 0.25f, ChannelNames.affected);
     yoyo.Squirt();
     // Pushes the string loop toward the side opposite the head, so if the head is right of the
     // tail the impulse is leftward.

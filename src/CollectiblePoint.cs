@@ -59,7 +59,7 @@ public class CollectiblePoint : MonoBehaviour
 		GameObject.FindObjectOfType<AudioPlayer>().Play(
 			pickup_clip,
 			0.13f,
-			"affected",
+			ChannelNames.affected,
 			false,
 			false );
 

@@ -45,7 +45,7 @@ public class TricksDisplay : MonoBehaviour
             // The tween can finish after this display or its storage is gone.
             if (root_go == null || points_storage == null) { return; }
             if (awarded_launch_idx != Util.GetYoyoBody().launch_idx) { return; }
-            root_go.GetComponent<AudioPlayer>().Play(trick_detected_sound, 0.13f, "affected");
+            root_go.GetComponent<AudioPlayer>().Play(trick_detected_sound, 0.13f, ChannelNames.affected);
             points_storage.AddPoints(trick.point_value);
         });
 

@@ -83,7 +83,7 @@ public class VoidPortal : UnityEngine.MonoBehaviour {
                         Util.GetRoot().GetComponent<AudioPlayer>().Play(
                             entry_clip,
                             0.9f,
-                            "affected",
+                            ChannelNames.affected,
                             loop: false
                         );
 
