@@ -27,21 +27,21 @@ namespace CameraStates {
                 to_focus = new Vector2(0f, this.cam.orthographicSize / 4f);
             } else {
                 float offset_num = 0.24f;
-                float turbo_speed = offset_num * Util.GetRootScale();
-                to_focus = new Vector2(0, -this.cam.orthographicSize + this.to_follow.yoyo_string.GetLength() + turbo_speed);
+                float bottom_margin = offset_num * Util.GetRootScale();
+                to_focus = new Vector2(0, -this.cam.orthographicSize + this.to_follow.yoyo_string.GetLength() + bottom_margin);
             }
 
             float yoyo_dist = (this.to_follow.transform.position.y + to_focus.y - cam_parent_transf.position.y);
 
             if (Mathf.Abs(yoyo_dist) > 0f) {
-                float target_velocity = 0.01f;
+                float min_speed = 0.01f;
 
                 float sign = Mathf.Sign(this.to_follow.velocity.y + this.to_follow.turbo.y);
                 // The speed has a floor of 0.01 with the yoyo's direction, which keeps the
                 // division below away from zero.
-                float y_dist = Util.MaxAbs(sign * target_velocity, this.to_follow.velocity.y + this.to_follow.turbo.y);
+                float chase_speed = Util.MaxAbs(sign * min_speed, this.to_follow.velocity.y + this.to_follow.turbo.y);
 
-                float time_to_catch = Mathf.Abs(yoyo_dist / (y_dist * this.root_go.transform.lossyScale.x * 1.75f * Util.time_scale));
+                float time_to_catch = Mathf.Abs(yoyo_dist / (chase_speed * this.root_go.transform.lossyScale.x * 1.75f * Util.time_scale));
                 // The gap is closed over the frames it would take to catch up, and at least one
                 // frame. So the camera never overshoots in a single step.
                 float num_corrections = Mathf.Max(time_to_catch / Time.fixedDeltaTime, 1f);
