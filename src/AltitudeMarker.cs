@@ -40,17 +40,17 @@ public class AltitudeMarker : MonoBehaviour
 
 	GameObject CreateMarkerGO ()
 	{
-		var tmp = Instantiate (marker_fab);
-		tmp.transform.SetParent (this.transform, false);
-		tmp.GetComponent<Parallax> ().observer = Camera.main.transform.parent;
-		tmp.GetComponent<Parallax> ().Reset ();
-		var mrs = tmp.GetComponentsInChildren<MeshRenderer>();
+		var marker_go = Instantiate (marker_fab);
+		marker_go.transform.SetParent (this.transform, false);
+		marker_go.GetComponent<Parallax> ().observer = Camera.main.transform.parent;
+		marker_go.GetComponent<Parallax> ().Reset ();
+		var mrs = marker_go.GetComponentsInChildren<MeshRenderer>();
 		foreach (var mr in mrs)
 		{
 			mr.sortingLayerName = "yoyo_trail";
 		}
-		tmp.SetActive (false);
-		return tmp;
+		marker_go.SetActive (false);
+		return marker_go;
 	}
 
 	void FixedUpdate ()

@@ -36,12 +36,12 @@ public class Aura : MonoBehaviour
 
 	void FixedUpdate ()
 	{
-		SpriteRenderer[] arr = this.GetComponentsInChildren<SpriteRenderer> ();
+		SpriteRenderer[] sprite_renderers = this.GetComponentsInChildren<SpriteRenderer> ();
 		// The cursor advances one ramp length per second of fixed time, and each sprite is offset
 		// by 0.125 along the ramp.
 		color_cursor += 1f * Time.fixedDeltaTime;
 		int i = 2;
-		foreach (SpriteRenderer sr in arr)
+		foreach (SpriteRenderer sr in sprite_renderers)
 		{
 			float t = color_cursor + i * 0.125f;
 			// Only values above 1 are wrapped, so a t of exactly 1 reads pixel 32.

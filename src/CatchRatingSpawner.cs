@@ -13,14 +13,14 @@ public class CatchRatingSpawner : MonoBehaviour {
 
     // A rating id without a matching prefab spawns nothing, but this spawner is still destroyed.
     if (catch_rating_fabs.Count > (int)catch_rating_id) { 
-      GameObject t = LeanPool.Spawn(catch_rating_fabs[(int)catch_rating_id]);
-      t.transform.SetParent(transform.parent, false);
-      t.transform.position = transform.position;
+      GameObject rating_go = LeanPool.Spawn(catch_rating_fabs[(int)catch_rating_id]);
+      rating_go.transform.SetParent(transform.parent, false);
+      rating_go.transform.position = transform.position;
 
-      if (t.GetComponent<AwesomeCatchText>() != null) {
-        t.GetComponent<AwesomeCatchText>().Init();
-      } else if (t.GetComponent<CoolCatchText>() != null) { 
-        t.GetComponent<CoolCatchText>().Init();
+      if (rating_go.GetComponent<AwesomeCatchText>() != null) {
+        rating_go.GetComponent<AwesomeCatchText>().Init();
+      } else if (rating_go.GetComponent<CoolCatchText>() != null) { 
+        rating_go.GetComponent<CoolCatchText>().Init();
       }
     }
     // The spawner is single-use; only the pooled rating text remains.

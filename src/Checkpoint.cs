@@ -55,9 +55,9 @@ public class Checkpoint : MonoBehaviour {
         if (((CheckpointData) yoyo.world.checkpoints[yoyo.world.checkpoints.Count - 1].data).idx == GetData().idx) {
           float ms_per_second = 1000f;
           // Elapsed real time since launch in milliseconds, e.g. 83.5 s gives 83500.
-          int t = (int) ((Time.unscaledTime - yoyo.initial_launch_time) * ms_per_second);
+          int elapsed_ms = (int) ((Time.unscaledTime - yoyo.initial_launch_time) * ms_per_second);
 
-          Util.GetRoot().GetComponent<PPSocial>().PostLeaderboardScore(t, "time_to_final_platform");
+          Util.GetRoot().GetComponent<PPSocial>().PostLeaderboardScore(elapsed_ms, "time_to_final_platform");
         }
       }
     };

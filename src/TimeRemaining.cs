@@ -35,9 +35,9 @@ public class TimeRemaining : MonoBehaviour {
 	/// Seconds formatted via DateTime: 75 becomes "1:15". Values of an hour or more wrap, 3605
 	/// showing "0:05".
 	/// </summary>
-	void SetTime (float val) {
+	void SetTime (float seconds) {
 		var time = new System.DateTime();
-		time = time.AddSeconds(val);
+		time = time.AddSeconds(seconds);
 		GetComponent<Text>().text = time.ToString("m:ss");
 	}
 }

@@ -39,7 +39,7 @@ public class VoidPortal : UnityEngine.MonoBehaviour {
         var dist_y = portal_y - yoyo.transform.position.y / Util.GetRootScale();
         // Estimated time to reach the portal, used as the duration of the horizontal centering
         // tween. For example, dist_y 8 at speed 4 plus turbo 0 gives 2 seconds.
-        var t = dist_y / (yoyo.velocity.y + yoyo.turbo.y);
+        var time_to_portal = dist_y / (yoyo.velocity.y + yoyo.turbo.y);
 
         // First phase: runs once, only while the yoyo is flying and within 10 units below the
         // portal.
@@ -58,7 +58,7 @@ public class VoidPortal : UnityEngine.MonoBehaviour {
                 yoyo.gravity = UnityEngine.Vector2.zero;
                 yoyo.turbo = UnityEngine.Vector2.zero;
                 UnityEngine.Object.FindObjectOfType<BGMusic>().FadeTo(0.0f, 1.5f);
-                DG.Tweening.ShortcutExtensions.DOMoveX(yoyo.transform, 0, t);
+                DG.Tweening.ShortcutExtensions.DOMoveX(yoyo.transform, 0, time_to_portal);
                 // The yoyo's parent is added to the portal's mask so it is clipped while it sinks
                 // into the portal.
                 gameObject.GetComponentInChildren<SpriteMask>().maskedObjects.Add(yoyo.transform.parent);
