@@ -6,10 +6,10 @@ public class CatchRatingSpawner : MonoBehaviour {
   public List<GameObject> catch_rating_fabs;
   
   public void Init(Vector2 loop_screen_pos, CatchRatingID catch_rating_id, int points) {
-    Vector2 loop_world_pos = new Vector2();
-    RectTransformUtility.ScreenPointToLocalPointInRectangle(Util.GetGUICanvas().GetComponent<RectTransform>(), loop_screen_pos, Util.GetGUICamera(), out loop_world_pos);
+    Vector2 loop_canvas_pos = new Vector2();
+    RectTransformUtility.ScreenPointToLocalPointInRectangle(Util.GetGUICanvas().GetComponent<RectTransform>(), loop_screen_pos, Util.GetGUICamera(), out loop_canvas_pos);
     // Places the rating 40 canvas units above the loop.
-    GetComponent<RectTransform>().localPosition = loop_world_pos + new Vector2(0, 40);
+    GetComponent<RectTransform>().localPosition = loop_canvas_pos + new Vector2(0, 40);
 
     // A rating id without a matching prefab spawns nothing, but this spawner is still destroyed.
     if (catch_rating_fabs.Count > (int)catch_rating_id) { 
