@@ -50,16 +50,16 @@ public class TricksDisplay : MonoBehaviour
         });
 
         float y_margin = 5;
-        GameObject text2_go = Lean.LeanPool.Spawn(trick_text_prefab);
-        text2_go.GetComponent<TextMeshProUGUI>().text = "+" + trick.point_value + " <sprite=\"tmpro_sprites\" index=0>";
-        text2_go.transform.SetParent(transform, false);
+        GameObject points_text_go = Lean.LeanPool.Spawn(trick_text_prefab);
+        points_text_go.GetComponent<TextMeshProUGUI>().text = "+" + trick.point_value + " <sprite=\"tmpro_sprites\" index=0>";
+        points_text_go.transform.SetParent(transform, false);
         // Sits below the name: half of each text's height plus a 5 unit gap. Starts right by its
         // width and slides in.
-        text2_go.GetComponent<RectTransform>().anchoredPosition = new Vector3(text2_go.GetComponent<TextMeshProUGUI>().preferredWidth, GetComponent<RectTransform>().position.y - (text_go.GetComponent<TextMeshProUGUI>().preferredHeight) * 0.5f - (text2_go.GetComponent<TextMeshProUGUI>().preferredHeight) * 0.5f - y_margin);
+        points_text_go.GetComponent<RectTransform>().anchoredPosition = new Vector3(points_text_go.GetComponent<TextMeshProUGUI>().preferredWidth, GetComponent<RectTransform>().position.y - (text_go.GetComponent<TextMeshProUGUI>().preferredHeight) * 0.5f - (points_text_go.GetComponent<TextMeshProUGUI>().preferredHeight) * 0.5f - y_margin);
 
-        text2_go.GetComponent<DelayedDespawner>().Init();
-        text2_go.GetComponent<DissolveUpText>().Reset();
-        text2_go.GetComponent<RectTransform>().DOAnchorPosX(0, text_tween_time).SetEase(Ease.OutBack);
+        points_text_go.GetComponent<DelayedDespawner>().Init();
+        points_text_go.GetComponent<DissolveUpText>().Reset();
+        points_text_go.GetComponent<RectTransform>().DOAnchorPosX(0, text_tween_time).SetEase(Ease.OutBack);
     }
 
     public void Reset()
