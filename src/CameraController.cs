@@ -135,15 +135,15 @@ public class CameraController : MonoBehaviour {
   }
 
   public Vector3 GetHomePosForCurrentCheckpoint() { 
-    float ub = GetUsableViewBottom();
+    float usable_bottom = GetUsableViewBottom();
 
-    World w = Util.GetYoyoBody().world;
-    WorldObject wo = w.FindNearestCheckpoint((Vector2) Util.GetYoyoBody().transform.localPosition, 0, true);
+    World world = Util.GetYoyoBody().world;
+    WorldObject wo = world.FindNearestCheckpoint((Vector2) Util.GetYoyoBody().transform.localPosition, 0, true);
     float ypos = 0f;
     if (wo != null) {
       // Places the camera so the checkpoint sits at the usable bottom, converted to layer 0 and
       // then to world scale.
-      ypos = World.LayerToLayerTransform(wo.layer, 0, wo.position.y - ub) * Util.GetRootScale();
+      ypos = World.LayerToLayerTransform(wo.layer, 0, wo.position.y - usable_bottom) * Util.GetRootScale();
     }
     return new Vector3(0f, ypos);
   }
