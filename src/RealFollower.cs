@@ -9,8 +9,6 @@ public class RealFollower : MonoBehaviour {
 
     private void Update () {
         Vector3 to_follow_local = transform.InverseTransformPoint(to_follow.position);
-        // vel is computed but never read.
-        Vector3 vel = to_follow_local / Time.deltaTime;
         if (x_follow == true) {
             // The follower moves toward the target in local space by at most max_vel each frame on
             // each axis that is enabled. The step is per frame, not per second.
