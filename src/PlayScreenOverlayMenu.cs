@@ -54,8 +54,8 @@ public class PlayScreenOverlayMenu : MonoBehaviour {
   AudioMixer mixer;
 
   /// <summary>
-  /// -1 means "not yet evaluated", so the first UpdateAdArea always applies a layout, since payload
-  /// is only ever 0 or 1.
+  /// -1 means "not yet evaluated", so the first UpdateAdArea always applies a layout, since
+  /// can_show_ad is only ever 0 or 1.
   /// </summary>
   int could_show_ad = -1;
   bool is_retrying = false;
@@ -410,15 +410,15 @@ public class PlayScreenOverlayMenu : MonoBehaviour {
   /// waiting area, not every frame. The countdown text refreshes every frame.
   /// </summary>
   void UpdateAdArea() {
-    bool can_show_ad = ad_handler.IsAdAvailable();
-    int payload = (profile.CanShowAd() && can_show_ad ? 1 : 0);
+    bool is_ad_available = ad_handler.IsAdAvailable();
+    int can_show_ad = (profile.CanShowAd() && is_ad_available ? 1 : 0);
 
     GameObject time_row = ad_waiting_area.transform.FindChild("ad_timer_row").gameObject;
-    if (payload != could_show_ad) {
-      if (payload == 1 && can_show_ad) {
+    if (can_show_ad != could_show_ad) {
+      if (can_show_ad == 1 && is_ad_available) {
         ad_area.SetActive(true);
         ad_waiting_area.SetActive(false);
-      } else if (payload == 0) {
+      } else if (can_show_ad == 0) {
         ad_area.SetActive(false);
         ad_waiting_area.SetActive(true);
 
@@ -429,16 +429,16 @@ public class PlayScreenOverlayMenu : MonoBehaviour {
       }
     }
 
-    if (payload == 0) {
+    if (can_show_ad == 0) {
       ad_timer_text.text = profile.GetAdCountdown();
     }
 
     // Hides the countdown as soon as the cooldown expires while the ad itself is still loading.
-    if (payload == 0 && profile.CanShowAd() && time_row.gameObject.activeSelf) {
+    if (can_show_ad == 0 && profile.CanShowAd() && time_row.gameObject.activeSelf) {
       time_row.SetActive(false);
     }
 
-    could_show_ad = payload;
+    could_show_ad = can_show_ad;
   }
 
   string GetNextFunFact() {
