@@ -83,7 +83,7 @@ public class Yoyo : MonoBehaviour {
     var world = this.body.world;
     var checkpoint_we_want_to_spawn_at = world.checkpoints[checkpoint_idx];
 
-    this.body.GetComponent<Blackboard>().Set<WorldObject>("checkpoint_to_spawn_at", (WorldObject)checkpoint_we_want_to_spawn_at);
+    this.body.GetComponent<Blackboard>().Set<WorldObject>("checkpoint_to_spawn_at", checkpoint_we_want_to_spawn_at);
     
     this.body.GetComponent<StateMachine>().SetState<YoyoBodyStates.PreSpin>();
     this.loop.GetComponent<StateMachine>().SetState<YoyoLoopStates.Undeployed>();
@@ -95,7 +95,7 @@ public class Yoyo : MonoBehaviour {
       Util.CallIfNotNull(this.OnReset, checkpoint_idx);
       Util.CallIfNotNull(on_complete);
 
-    }, 1f / (float)Application.targetFrameRate);
+    }, 1f / Application.targetFrameRate);
   }
 
   public void Explode(ExplosionType type = ExplosionType.NONE_SPECIFIED){

@@ -286,7 +286,7 @@ public class YoyoBody : MonoBehaviour {
       var yoyo_particle_animator = animator_provider.Find(def.id.ToString().ToLower() + "_particle_" + UnityEngine.Random.Range(0, def.num_particles));
     
       if (yoyo_particle_animator != null) {
-        var trail_go = (GameObject)Instantiate (trail_particle_fab);
+        var trail_go = Instantiate (trail_particle_fab);
         trail_go.GetComponent<Animator>().runtimeAnimatorController = yoyo_particle_animator;
         
         if (do_attach) {
@@ -410,7 +410,7 @@ public class YoyoBody : MonoBehaviour {
   public Vector3 GetHomePos() {
     
     // always make the home position on the layer the target position is at
-    var cam_bottom = ((Camera)Camera.main).GetComponentInParent<CameraController>().GetUsableViewBottom();
+    var cam_bottom = Camera.main.GetComponentInParent<CameraController>().GetUsableViewBottom();
     var root_go = Util.GetRoot();
     var root_scale = root_go.transform.lossyScale.x;
     WorldObject cp_we_want_to_spawn_at = null;

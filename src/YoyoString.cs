@@ -132,8 +132,8 @@ public class YoyoString : MonoBehaviour {
             } else {
                 cr_points_one = this.verlet.GetParticle(start_idx + i - 1).pos;
                 cr_points_two = this.verlet.GetParticle(start_idx + i).pos;
-                cr_points_three = this.verlet.GetParticle(Mathf.Min((int) this.num_string_particles - 1, start_idx + i + 1)).pos;
-                cr_points_four = this.verlet.GetParticle(Mathf.Min((int) this.num_string_particles - 1, start_idx + i + 2)).pos;
+                cr_points_three = this.verlet.GetParticle(Mathf.Min(this.num_string_particles - 1, start_idx + i + 1)).pos;
+                cr_points_four = this.verlet.GetParticle(Mathf.Min(this.num_string_particles - 1, start_idx + i + 2)).pos;
             }
 
             for (int j = 0; j < this.segment_density; j++) {
