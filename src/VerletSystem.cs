@@ -263,8 +263,7 @@ public class VerletSystem : MonoBehaviour {
         int start_idx = particles.Count;
         particles.Add(p1);
         VerletParticle last_p = p1;
-        int divs = num_divisions;
-        float seg_length = length / divs;
+        float seg_length = length / num_divisions;
         for (int i = 1; i < num_divisions; i++) {
             VerletParticle p = new VerletParticle(new Vector2(0, -i * seg_length) + pos_offset, 1);
             particles.Add(p);

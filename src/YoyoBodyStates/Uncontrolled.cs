@@ -31,7 +31,6 @@ namespace YoyoBodyStates {
             if (Util.time_scale <= 0) {
                 return;
             }
-            Vector2 original_vel = yoyo.velocity;
             yoyo.transform.localPosition += (Vector3)(yoyo.velocity + yoyo.turbo) * Time.fixedDeltaTime * Util.time_scale;
             
             // Aura and camera shake are toggled together, only on a change, so they stay in step
