@@ -5,8 +5,6 @@ using DG.Tweening;
 /// Hazard: any yoyo touching it stops dead and explodes.
 /// </summary>
 public class Wedge : MonoBehaviour {
-    static PolygonalYoyoCollider.OnCollisionBeginFun sv;
-
     void Start() {
         GetComponent<PolygonalYoyoCollider>().on_collision_begin += (yoyo) => {
             // Motion is zeroed before the explosion so the yoyo does not keep drifting.
