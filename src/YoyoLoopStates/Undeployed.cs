@@ -50,7 +50,7 @@ namespace YoyoLoopStates {
       yoyo.GetComponent<Animator>().SetTrigger("deploy");
 
 			yoyo.yoyo_string.ApplyImpulse(new Vector2(0, -0.25f*root_go.transform.lossyScale.x));
-			root_go.GetComponent<AudioPlayer>().Play(loop.audio_provider.Get("yoyo_deploy_2"), 1, "affected");
+			root_go.GetComponent<AudioPlayer>().Play(loop.audio_provider.Get("yoyo_deploy_2"), 1, ChannelNames.affected);
 			// Sound starts at volume 0.
 			yoyo.GetComponent<AudioSource>().volume = 0;
 			yoyo.GetComponent<AudioSource>().Play();
