@@ -17,11 +17,11 @@ namespace YoyoBodyStates {
 
             // The catch speed scales with the last altitude. At 0 it is -20, at 350 it is -35, and
             // at 700 or above it is capped at -50.
-            float hi = 700f;
-            float v0 = -20f;
-            float v1 = -50f;
-            float vy = v0 + (v1 - v0) * Mathf.Min(yoyo.last_altitude_reached / hi, 1f);
-            yoyo.velocity = new Vector2(0f, vy);
+            float max_alt = 700f;
+            float vel_at_zero_alt = -20f;
+            float vel_at_max_alt = -50f;
+            float catch_vel_y = vel_at_zero_alt + (vel_at_max_alt - vel_at_zero_alt) * Mathf.Min(yoyo.last_altitude_reached / max_alt, 1f);
+            yoyo.velocity = new Vector2(0f, catch_vel_y);
             yoyo.fg_fx_go.GetComponent< fgFX >().FadeOutAndDisable();
 
             // Slow FX
