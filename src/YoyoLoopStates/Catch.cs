@@ -115,13 +115,13 @@ namespace YoyoLoopStates {
       float matched_key = keys.FindLast(key => distance_from_ground < key);
       if (matched_key==0) matched_key = 1.5f;
       this_catch_rating = catch_ratings[matched_key];
-      AudioClip catch_sound_2;
+      AudioClip rating_sound;
       // 1.5 plays sound 0, 1 and 0.5 play sound 1, and 0.35 and 0.25 play sound 2.
-      if (matched_key>=1.25f) catch_sound_2 = loop.catch_sound_0;
-			else if (matched_key>=0.5f) catch_sound_2 = loop.catch_sound_1;
-			else catch_sound_2 = loop.catch_sound_2;
+      if (matched_key>=1.25f) rating_sound = loop.catch_sound_0;
+			else if (matched_key>=0.5f) rating_sound = loop.catch_sound_1;
+			else rating_sound = loop.catch_sound_2;
       root_go.GetComponent<AudioPlayer>().Play(loop.catch_sound, 1, ChannelNames.unaffected);
-      root_go.GetComponent<AudioPlayer>().Play(catch_sound_2, 1, ChannelNames.unaffected);
+      root_go.GetComponent<AudioPlayer>().Play(rating_sound, 1, ChannelNames.unaffected);
 			// Full points need altitude 200 or more. Example: "Cool" (300) at altitude 100 gives
 			// 150. The next line keeps at least 1 point.
 			int value = (int)(catch_ratings[matched_key].value*Mathf.Min(yoyo.last_altitude_reached/200f, 1));
@@ -197,14 +197,14 @@ namespace YoyoLoopStates {
 				yoyo.last_launch_vel = launch_vel.y;
         if (yoyo.last_launch_quality > 0.9f) yoyo.turbo = new Vector2(0, 10);
         yoyo.SetSpinSpeed(SpinSpeed.FAST);
-        string d = "cp_";
+        string checkpoint_label = "cp_";
         if (yoyo.world.world_id == WorldID.EARTH) {
           WorldObject checkpoint = yoyo.world.FindNearestCheckpoint(yoyo.transform.localPosition);
-          d += ((CheckpointData)checkpoint.data).idx;
+          checkpoint_label += ((CheckpointData)checkpoint.data).idx;
         } else {
-          d += "void";
+          checkpoint_label += "void";
         }
-        BRARELORAnalytics.Relaunch(d);
+        BRARELORAnalytics.Relaunch(checkpoint_label);
         GetComponentInParent<StateMachine>().SetState<YoyoLoopStates.Fly>();
         yoyo.GetComponent<StateMachine>().SetState<YoyoBodyStates.Fly>();
 			}
