@@ -108,10 +108,10 @@ public class YoyoString : MonoBehaviour {
 
     public void GenerateMesh() {
         Vector2 loop_to_body_offset = this.yoyo_body.yoyo_loop.transform.position - Util.GetYoyoBody().transform.position;
-        Transform body_transform = this.yoyo_body.yoyo_loop.transform;
+        Transform loop_transform = this.yoyo_body.yoyo_loop.transform;
         // The mesh is placed halfway between the loop and the body, so InverseTransformPoint below
         // gives vertices close to local zero.
-        this.transform.position = new Vector3(body_transform.position.x, body_transform.position.y, this.transform.position.z) - (Vector3) loop_to_body_offset * 0.5f;
+        this.transform.position = new Vector3(loop_transform.position.x, loop_transform.position.y, this.transform.position.z) - (Vector3) loop_to_body_offset * 0.5f;
 
         int start_idx = (int) this.string_indices.x;
         int num_points = this.num_string_particles - 1;
@@ -150,21 +150,21 @@ public class YoyoString : MonoBehaviour {
                 // Only the first sample writes vertices 0 and 1. Every later sample writes just
                 // its end pair.
                 if (i == 0 && j == 0) {
-                    Vector3 end_point_clockwise = start_point + (Vector3) line_normal * string_width;
-                    Vector3 start_point_clockwise = start_point - (Vector3) line_normal * string_width;
+                    Vector3 start_left = start_point + (Vector3) line_normal * string_width;
+                    Vector3 start_right = start_point - (Vector3) line_normal * string_width;
 
-                    this.new_vertices[0] = end_point_clockwise;
-                    this.new_vertices[1] = start_point_clockwise;
+                    this.new_vertices[0] = start_left;
+                    this.new_vertices[1] = start_right;
                 }
 
                 // Second vertex
-                Vector3 end_point_clockwise_two = end_point + (Vector3) line_normal * string_width;
-                Vector3 start_point_clockwise_two = end_point - (Vector3) line_normal * string_width;
+                Vector3 end_left = end_point + (Vector3) line_normal * string_width;
+                Vector3 end_right = end_point - (Vector3) line_normal * string_width;
 
                 // Index formula: span i, sample j maps to pair 2 + 2*(i*density + j), which
                 // matches the layout built in Init.
-                this.new_vertices[i * this.segment_density * 2 + j * 2 + 2] = end_point_clockwise_two;
-                this.new_vertices[i * this.segment_density * 2 + j * 2 + 3] = start_point_clockwise_two;
+                this.new_vertices[i * this.segment_density * 2 + j * 2 + 2] = end_left;
+                this.new_vertices[i * this.segment_density * 2 + j * 2 + 3] = end_right;
             }
         }
 
