@@ -27,11 +27,11 @@ namespace YoyoBodyStates {
             float root_scale = root_go.transform.lossyScale.x;
             // If the body sits closer than 0.675 root-scaled units to the loop, it is pushed out
             // to that distance. Dividing by root scale converts the move to local units.
-            float max_dist = 0.675f * root_scale;
+            float min_dist = 0.675f * root_scale;
 
             // Will jump ahead only if the yoyo gets stuck behind.
-            if(dist < max_dist) {
-                yoyo.transform.localPosition -= dist_norm * ((max_dist - dist) / root_scale);
+            if(dist < min_dist) {
+                yoyo.transform.localPosition -= dist_norm * ((min_dist - dist) / root_scale);
             }
 
             // Relaunch indicator FX
