@@ -234,8 +234,8 @@ public class VerletSystem : MonoBehaviour {
             // Projects the particle onto the line: t = (P - A)·dir / dir·dir. For A = (0, 0), dir
             // = (2, 0), P = (3, 5): t = 1.5 and P' = (3, 0). dir must be nonzero, and mass is
             // ignored.
-            float t2 = ((P.x - A.x) * (B.x - A.x) + (P.y - A.y) * (B.y - A.y)) / ((B.x - A.x) * (B.x - A.x) + (B.y - A.y) * (B.y - A.y));
-            Vector2 P_prime = new Vector2(A.x + t2 * (B.x - A.x), A.y + t2 * (B.y - A.y));
+            float t = ((P.x - A.x) * (B.x - A.x) + (P.y - A.y) * (B.y - A.y)) / ((B.x - A.x) * (B.x - A.x) + (B.y - A.y) * (B.y - A.y));
+            Vector2 P_prime = new Vector2(A.x + t * (B.x - A.x), A.y + t * (B.y - A.y));
             c.a.pos = P_prime;
         }
     }
