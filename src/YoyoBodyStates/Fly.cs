@@ -55,11 +55,11 @@ namespace YoyoBodyStates {
 			if(PPTouchKit.GetTouches().Count > 0 && !is_recentering && Util.time_scale == 1) {
                 // Steering only runs with a touch, while not recentering, and at normal time
                 // scale.
-                float WX = Camera.main.ScreenToWorldPoint(PPTouchKit.GetTouches()[0].position).x;
+                float touch_x = Camera.main.ScreenToWorldPoint(PPTouchKit.GetTouches()[0].position).x;
 
                 // The yoyo recenters to match the touch. This is verified here.
 				// But note that it won't work consistently with a mouse.
-                if(!Mathf.Approximately(yoyo.transform.position.x, WX)) {
+                if(!Mathf.Approximately(yoyo.transform.position.x, touch_x)) {
                     float xvel_base = 1.75f;
                     // For a time_scale of 0.8 or above, the divisor is capped at 1, so xvel stays
                     // 1.75.
@@ -73,13 +73,13 @@ namespace YoyoBodyStates {
                     xvel *= Mathf.Min((Time.time - steer_start_time)/lerp_time, 1f);
 
                     // 0.125f screenwidths is the distance where the yoyo perfectly meets the touch coordinates.
-                    if(Mathf.Abs(WX - yoyo.transform.position.x) / Util.GetRootScale() < 0.125f) {
+                    if(Mathf.Abs(touch_x - yoyo.transform.position.x) / Util.GetRootScale() < 0.125f) {
                         // Inside 0.125 root-scaled units, speed falls off linearly. At 0.0625 it
                         // drops by 0.875, and at 0 by the full 1.75.
-                        xvel -= xvel_base * (1f - Mathf.Abs(WX - yoyo.transform.position.x) / Util.GetRootScale() / 0.125f);
+                        xvel -= xvel_base * (1f - Mathf.Abs(touch_x - yoyo.transform.position.x) / Util.GetRootScale() / 0.125f);
                     }
 
-                    int direction = (yoyo.transform.position.x < WX) ? 1 : -1;
+                    int direction = (yoyo.transform.position.x < touch_x) ? 1 : -1;
 
 					// HM: (eb) Allows contra-steer immediately after bump.
                     if(Time.time - yoyo.last_bump_time > 0.25f || direction == yoyo.last_bump_direction) {
