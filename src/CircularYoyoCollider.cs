@@ -30,11 +30,11 @@ public class CircularYoyoCollider : MonoBehaviour {
   }
 
   void OnDrawGizmos() {
-    float s = 1f;
+    float scale = 1f;
     if (root_go != null) {
-      s = root_go.transform.lossyScale.x;
+      scale = root_go.transform.lossyScale.x;
     }
-    Gizmos.DrawWireSphere(transform.position, radius * s);
+    Gizmos.DrawWireSphere(transform.position, radius * scale);
   }
 
   /// <summary>
