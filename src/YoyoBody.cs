@@ -297,12 +297,12 @@ public class YoyoBody : MonoBehaviour {
         }
 
         var angle = UnityEngine.Random.Range(45f, 135f);
-        var dir = Quaternion.Euler (0, 0, angle) * Vector2.right * UnityEngine.Random.Range(1f, 2f);
+        var particle_vel = Quaternion.Euler (0, 0, angle) * Vector2.right * UnityEngine.Random.Range(1f, 2f);
         // Particles fan upward between 45 and 135 degrees at speed 1 to 2, plus the caller's
         // velocity.
-        dir += (Vector3)initial_vel;
+        particle_vel += (Vector3)initial_vel;
 
-        trail_go.GetComponent<YoyoTrailParticle>().Init(dir);
+        trail_go.GetComponent<YoyoTrailParticle>().Init(particle_vel);
       }
     }
 
