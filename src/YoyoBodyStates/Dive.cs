@@ -74,11 +74,11 @@ namespace YoyoBodyStates {
             if(checkpoint != null) {
                 // (abs) Good approx meters to end
                 float ground_y = Camera.main.GetComponentInParent< CameraController >().GetHomePosForCurrentCheckpoint().y;
-                float cam_y = Mathf.Abs(Camera.main.transform.position.y - (ground_y + 0.01f * root_scale));
+                float cam_height_above_ground = Mathf.Abs(Camera.main.transform.position.y - (ground_y + 0.01f * root_scale));
                 // This is the estimated time until the camera reaches the ground, used to pull the
                 // head's x to 0 at a steady rate. A zero vertical speed makes it infinite, and
                 // then the pull is zero.
-                float remaining_ttr = cam_y / (Mathf.Abs(yoyo.velocity.y) * root_scale);
+                float remaining_ttr = cam_height_above_ground / (Mathf.Abs(yoyo.velocity.y) * root_scale);
 
                 // (cata) Catapulting the head toward center, meaning the catch should take place near center.
                 Vector2 head_pos = yoyo.yoyo_string.GetHeadParticle().pos;
