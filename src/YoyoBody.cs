@@ -373,13 +373,13 @@ public class YoyoBody : MonoBehaviour {
     var relative_pos = transform.position - new Vector3(yoyo_loop.transform.position.x, yoyo_loop.transform.position.y, 0);
     var angle = Util.AngleSigned(new Vector3(1, 0, 0), relative_pos, Vector3.forward);
 
-    var threshold_cutoff_fudge = 0f;
+    var target_angle = 0f;
     if(last_launch_rot_dir == -1f) {
-      threshold_cutoff_fudge = 180;
+      target_angle = 180;
     }
     // Quality is 1 at the target angle and falls by 1 per 90 degrees off; with rotation direction
     // -1 the target is 180 degrees instead of 0.
-    var quality = 1f - (Mathf.Abs(angle - Mathf.Sign(angle)*threshold_cutoff_fudge)/90f);
+    var quality = 1f - (Mathf.Abs(angle - Mathf.Sign(angle)*target_angle)/90f);
     return quality;
   }
 
