@@ -40,9 +40,9 @@ namespace YoyoBodyStates {
         void Update() {
 			// HM: This could bypass checkpoint rectifications, as set by the truncation step. The end goal here is:
 			// Drop when CG touches the ground.
-            WorldObject to_end = yoyo.world.FindNearestCheckpoint(yoyo.transform.localPosition, 0, true);
+            WorldObject ground_checkpoint = yoyo.world.FindNearestCheckpoint(yoyo.transform.localPosition, 0, true);
 
-            if(yoyo.transform.position.y <= to_end.go.transform.position.y + yoyo.yoyo_radius) {
+            if(yoyo.transform.position.y <= ground_checkpoint.go.transform.position.y + yoyo.yoyo_radius) {
                 Drop();
             }
         }
