@@ -76,7 +76,7 @@ namespace UnityEngine
             switch (wait)
             {
                 case Wait.Frame: return phase == Wait.Frame && frame < Time.frameCount;
-                case Wait.Seconds: return phase == Wait.Frame && frame < Time.frameCount && Time.timeD >= until;
+                case Wait.Seconds: return phase == Wait.Frame && frame < Time.frameCount && Time.clock >= until;
                 case Wait.Routine: return phase == Wait.Frame && awaited.done;
                 default: return phase == wait;
             }
@@ -106,7 +106,7 @@ namespace UnityEngine
                 frame = Time.frameCount;
                 switch (e.Current)
                 {
-                    case WaitForSeconds w: wait = Wait.Seconds; until = Time.timeD + w.seconds; return;
+                    case WaitForSeconds w: wait = Wait.Seconds; until = Time.clock + w.seconds; return;
                     case WaitForEndOfFrame _: wait = Wait.EndOfFrame; return;
                     case WaitForFixedUpdate _: wait = Wait.Fixed; return;
                     case Coroutine c: if (c.done) continue; wait = Wait.Routine; awaited = c; c.waiter = this; return;

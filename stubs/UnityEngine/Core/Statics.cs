@@ -12,7 +12,6 @@ namespace UnityEngine
         internal static double clock, unscaledClock, fixedClock, levelLoadedAt;
         internal static bool inFixed;
         static float delta, unscaledDelta;
-        internal static double timeD => clock;
         public static float time => (float)(inFixed ? fixedClock : clock);
         public static float deltaTime => inFixed ? fixedDeltaTime : delta;
         public static float unscaledTime => (float)unscaledClock;
